@@ -20,7 +20,7 @@ internal sealed class LinkAuditReport
                         "- (0 = External Drivers) (1 = Algorithm Backup) (2 = Drivers Sector)  (3 = CTech G)");
 
         // Without the system entry only a note is written and no link is checked.
-        FolderItem drvSys = SystemInfo.FindByKey(listDrive, StringResolver.Resolve(-1280047262));
+        FolderItem drvSys = SystemInfo.FindFolderItem(listDrive, StringResolver.Resolve(-1280047262));
         if (drvSys == null)
         {
             lstResult.Add("[33,20,80,255,0,0]Drive do Sistema [SAT Ctech] não identificado.");

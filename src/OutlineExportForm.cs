@@ -757,7 +757,7 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
         logListBox.Refresh();
 
         System.Windows.Forms.ListBox.ObjectCollection versionItems = logListBox.Items;
-        rows = VersionCheckReport.Build(ToolchainDetector.ListedEntries);
+        rows = VersionCheckReport.Diagnostics_P_Dados(ToolchainDetector.ListedEntries);
         versionItems.AddRange(rows);
         logListBox.Refresh();
 

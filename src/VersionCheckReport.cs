@@ -17,7 +17,7 @@ internal sealed class VersionCheckReport
 
         SystemInfo.AddHeading(lines, 1, "1.5^Sistema PDV:");
 
-        FolderItem drv = SystemInfo.FindByKey(listDriver, "SISTEMA PDV");
+        FolderItem drv = SystemInfo.FindFolderItem(listDriver, "SISTEMA PDV");
         // With no entry under that key, one line is written and only the install-folder part is
         // skipped; the AppData part still runs.
         if (drv == null)

@@ -1,0 +1,15 @@
+using System;
+using System.Windows.Forms;
+
+internal static class Program
+{
+    [STAThread]
+    private static void Main(string[] args)
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        OutlineExportForm form = new OutlineExportForm(args);
+        ReportWriter.Form = form;
+        Application.Run(form);
+    }
+}
