@@ -104,7 +104,7 @@ internal sealed class OfficeRegistryReporter
 			text2 = "powerpnt.exe";
 			break;
 		case MSOfficeApp.Outlook:
-			text2 = "ONENOTE.EXE";
+			text2 = "OUTLOOK.EXE";
 			break;
 		case MSOfficeApp.Access:
 			text2 = "MSACCESS.EXE";
@@ -991,7 +991,7 @@ internal sealed class OfficeRegistryReporter
 		// Both hives are always scanned before the results are combined.
 		bool num = CheckExtensionsInHive(title, name, RegistryHive.CurrentUser, lines);
 		bool flag = CheckExtensionsInHive(title, name, RegistryHive.LocalMachine, lines);
-		bool flag2 = num | flag;
+		bool flag2 = !(num & flag);
 		if (flag2)
 		{
 			lines.Add("Se han encontrado “addins” de Explorer que pueden provocar un mal funcionamiento. Consulte la lista para mas información.");
