@@ -9,7 +9,7 @@ using Xunit;
 public class WindowTests
 {
     private const int ListMenu = 0, EnableMenu = 1, RunMenu = 2, FileMenu = 3, DisableMenu = 4;
-    private const int SaveItem = 0, LoadItem = 3, OutlineItem = 5;
+    private const int SaveItem = 0, ExportItem = 1, LoadItem = 3, OutlineItem = 5;
     private static readonly DialogResult Yes = DialogResult.Yes, No = DialogResult.No, Ok = DialogResult.OK;
 
     [Fact]
@@ -112,6 +112,33 @@ public class WindowTests
         Assert.True(expanded);
         Assert.Equal(104, selectedIndex);
         Assert.Equal(104, top);
+    }
+
+    [Fact]
+    public void ExportNeedsTheCheckFileAndStopsAtTheLicence()
+    {
+        string checkFile = Path.Combine(Path.GetDirectoryName(Window.LogPath), StringResolver.Resolve(-1280047840));
+        string licenceRoot = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(licenceRoot);
+        Environment.SetEnvironmentVariable(StringResolver.Resolve(-1280047616), licenceRoot);
+        File.WriteAllLines(Window.LogPath, new[] { "linha" });
+        File.Delete(checkFile);
+        OutlineExportForm form = Window.Open();
+        Window.Click(form, FileMenu, LoadItem, Yes);
+        bool enabledWithout = Window.Menu(form, FileMenu, ExportItem).Enabled;
+        File.WriteAllText(checkFile, string.Empty);
+        Window.Click(form, FileMenu, LoadItem, Yes);
+        bool enabledWith = Window.Menu(form, FileMenu, ExportItem).Enabled;
+        Exception refused = Record.Exception(() => Window.Click(form, FileMenu, ExportItem));
+        Window.Close(form);
+        File.Delete(checkFile);
+        Environment.SetEnvironmentVariable(StringResolver.Resolve(-1280047616), null);
+        Directory.Delete(licenceRoot);
+
+        Assert.False(enabledWithout);
+        Assert.True(enabledWith);
+        Assert.IsType<InvalidOperationException>(refused);
+        Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(Window.LogPath), StringResolver.Resolve(-1280047798))));
     }
 
     private static List<FolderItem> Installations(params string[] names)
