@@ -7,7 +7,6 @@ internal static class Program
     private static void Main(string[] args)
     {
         Application.EnableVisualStyles();
-        Application.SetCompatibleTextRenderingDefault(false);
         OutlineExportForm form = new OutlineExportForm(args);
         ReportWriter.Form = form;
         Application.Run(form);
