@@ -65,7 +65,7 @@ internal sealed class LinkAuditReport
                                     break;
                                 }
 
-                                string iniFile = Path.Combine(link.Target, @"ctech.ini");
+                                string iniFile = Path.Combine(link.Target ?? string.Empty, @"ctech.ini");
                                 // A missing ini file is reported, and MatchesLinkFile then fails
                                 // reading it, so the unmatched lines below are written too.
                                 if (!File.Exists(iniFile))
@@ -106,7 +106,7 @@ internal sealed class LinkAuditReport
     }
 
     /// <summary>
-    /// A second character equal to the resolved value makes the comparison use link.Target.
+    /// A second character equal to the resolved value makes the first line a full path.
     /// Otherwise the first two characters of the system path are prefixed to the line, e.g. "D:" +
     /// "\SIS" gives "D:\SIS". Any read or substring failure gives false.
     /// </summary>
@@ -119,7 +119,7 @@ internal sealed class LinkAuditReport
             string fullPath;
             if (firstLine.Substring(1, 1) == StringResolver.Resolve(-1280040839))
             {
-                fullPath = Path.GetFullPath(link.Target);
+                fullPath = Path.GetFullPath(firstLine);
             }
             else
             {
@@ -137,11 +137,16 @@ internal sealed class LinkAuditReport
 
     /// <summary>
     /// An exact case-insensitive match passes. For the two keys below, an item path starting with
-    /// the target also passes, e.g. target "D:\DADOS" accepts "D:\DADOS\X".
+    /// the target also passes, e.g. target "D:\DADOS" accepts "D:\DADOS\X". A link without a target
+    /// never matches.
     /// </summary>
     private static bool MatchesTarget(FolderItem item, LinkEntry link)
     {
         bool matches = true;
+        if (string.IsNullOrEmpty(link.Target))
+        {
+            return false;
+        }
         if (link.Target.Substring(1, 1) == StringResolver.Resolve(-1280040839))
         {
             string fullTarget = Path.GetFullPath(link.Target);
@@ -194,7 +199,7 @@ internal sealed class LinkAuditReport
         }
         catch (Exception)
         {
-            return null;
+            return new List<LinkEntry>();
         }
 
         List<LinkEntry> links = new List<LinkEntry>();

@@ -66,7 +66,8 @@ internal sealed class OfficeRegistryReporter
 	/// <summary>
 	/// Derives the major version from the App Paths default value by removing the "&lt;App&gt;.EXE"
 	/// name and every backslash, then parsing what remains. For example, "\16\Excel.EXE" becomes
-	/// "16". Returns 0 when the key is absent.
+	/// "16". Returns 0 when the key is absent, has no default value or leaves text that is not a
+	/// number, such as a full path.
 	/// </summary>
 	public static int GetInstalledOfficeVersion(MSOfficeApp app)
 	{
@@ -76,9 +77,8 @@ internal sealed class OfficeRegistryReporter
 		if (registryKey != null)
 		{
 			// Replace is case-sensitive, so the name is removed only when it matches the enum
-			// spelling exactly. Leftover text makes int.Parse throw FormatException, and a missing
-			// default value throws NullReferenceException; neither is caught here.
-			result = int.Parse(registryKey.GetValue(string.Empty, null).ToString().Replace(text, string.Empty).Replace("\\", string.Empty));
+			// spelling exactly.
+			int.TryParse(Convert.ToString(registryKey.GetValue(string.Empty, null)).Replace(text, string.Empty).Replace("\\", string.Empty), out result);
 			registryKey.Close();
 		}
 		return result;
@@ -124,11 +124,10 @@ internal sealed class OfficeRegistryReporter
 				registryKey = registryKey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + text2, false);
 				if (registryKey != null)
 				{
-					// The default value is treated as a folder and the file name is appended
-					// directly, so it must end with a backslash: "C:\Office\" gives
-					// "C:\Office\WINWORD.EXE". A missing default value throws and is swallowed by
-					// the empty catch, leaving the result null for that hive.
-					text = registryKey.GetValue("").ToString() + text2;
+					// The default value is the executable's full path, e.g. "C:\Office\WINWORD.EXE".
+					// A missing default value throws and is swallowed by the empty catch, leaving
+					// the result null for that hive.
+					text = registryKey.GetValue("").ToString();
 					registryKey.Close();
 				}
 			}
@@ -178,7 +177,7 @@ internal sealed class OfficeRegistryReporter
 				FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(text3);
 				int num = GetInstalledOfficeVersion((MSOfficeApp)Enum.Parse(typeof(MSOfficeApp), text));
 				string str = "Microsoft Office ";
-				// Major versions map to release names. 13, 0 (no App Paths key) and any other
+				// Major versions map to release names. 13, 0 (no version read) and any other
 				// unlisted value are reported as unknown.
 				switch (num)
 				{
@@ -241,11 +240,11 @@ internal sealed class OfficeRegistryReporter
 		List<string> list = new List<string>();
 		SystemInfo.AddHeading(list, 1, "Internet Connection Settings (IE)");
 		SystemInfo.AddHeading(list, 2, "Versiones instaladas de Internet Explorer");
-		ReportFolder(list);
+		ReportHostWindow(list);
 		CheckClassRegistration("Internet_Connection_Settings_1", "Internet Settings", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_1", "Internet Settings", list);
 		SystemInfo.AddHeading(list, 2, "Versión y elementos de Windows Sockets (WinSock)");
-		ReportHostWindow(list);
+		ReportFolder(list);
 		CheckClassRegistration("Internet_Connection_Settings_2", "WinSock", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_2", "WinSock", list);
 		SystemInfo.AddHeading(list, 2, "Versiones instaladas Microsoft update client");
@@ -928,7 +927,7 @@ internal sealed class OfficeRegistryReporter
 		RegistryKey registryKey = null;
 		bool result = false;
 		registryKey = null;
-		string text = "SOFTWARE\\Classes\\" + classId + "\\Insertable";
+		string text = classId + "\\Insertable";
 		lines.Add("ClassID bit check");
 		try
 		{

@@ -358,16 +358,22 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
         // shifts 20 pixels right.
         if (line == StringResolver.Resolve(-1280048028))
         {
-            System.Drawing.Icon icon = new System.Drawing.Icon(Icon, 16, 16);
-            System.Drawing.Image image = icon.ToBitmap();
-            e.Graphics.DrawImage(image, x + 2, y + 4, 16, 16);
+            using (System.Drawing.Icon icon = new System.Drawing.Icon(Icon, 16, 16))
+            using (System.Drawing.Image image = icon.ToBitmap())
+            {
+                e.Graphics.DrawImage(image, x + 2, y + 4, 16, 16);
+            }
             x = 20;
         }
 
         style = (isBold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular);
-        e.Graphics.DrawString(line, new System.Drawing.Font(StringResolver.Resolve(-1280048015), fontSize, style), new System.Drawing.SolidBrush(textColor),
-        x,
-        y);
+        using (System.Drawing.Font font = new System.Drawing.Font(StringResolver.Resolve(-1280048015), fontSize, style))
+        using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(textColor))
+        {
+            e.Graphics.DrawString(line, font, brush,
+            x,
+            y);
+        }
     }
 
     // when we select a listbox line, remove unwanted "click persisting"

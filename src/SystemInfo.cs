@@ -382,7 +382,7 @@ static class SystemInfo
     {
         string[] lines = text.Split('\r', '\n');
         string prevline = string.Empty;
-        for (short i = 0; i < lines.Length - 1; i++)
+        for (int i = 0; i < lines.Length - 1; i++)
         {
             string line = lines[i];
             if (!string.IsNullOrEmpty(line) && line != prevline)
@@ -687,7 +687,7 @@ static class SystemInfo
             {
                 long bytecount = 0;
                 start = lines.Length - 1;
-                while (start > 0 && bytecount <= ls_limit)
+                while (start >= 0 && bytecount <= ls_limit)
                 {
                     if (lines[start].Length > 0)
                     {
@@ -698,6 +698,7 @@ static class SystemInfo
                     if (lineCount >= li_limit)
                         bytecount = ls_limit + 1;
                 }
+                start++;
             }
             if (lineCount > 0)
                 result.Add(StringResolver.Get(-1280028634) + lineCount.ToString() + StringResolver.Get(-1280028617));
@@ -817,24 +818,26 @@ static class SystemInfo
         string result;
         try
         {
-            ServiceController sc = new ServiceController(service);
-            if (start)
+            using (ServiceController sc = new ServiceController(service))
             {
-                ret = (sc.Status != ServiceControllerStatus.Running && sc.Status != ServiceControllerStatus.StartPending);
-                if (ret)
+                if (start)
                 {
-                    sc.Start();
+                    ret = (sc.Status != ServiceControllerStatus.Running && sc.Status != ServiceControllerStatus.StartPending);
+                    if (ret)
+                    {
+                        sc.Start();
+                    }
+                    sc.WaitForStatus(ServiceControllerStatus.Running);
                 }
-                sc.WaitForStatus(ServiceControllerStatus.Running);
-            }
-            else
-            {
-                ret = (sc.Status != ServiceControllerStatus.Stopped && sc.Status != ServiceControllerStatus.StopPending);
-                if (ret)
+                else
                 {
-                    sc.Stop();
+                    ret = (sc.Status != ServiceControllerStatus.Stopped && sc.Status != ServiceControllerStatus.StopPending);
+                    if (ret)
+                    {
+                        sc.Stop();
+                    }
+                    sc.WaitForStatus(ServiceControllerStatus.Stopped);
                 }
-                sc.WaitForStatus(ServiceControllerStatus.Stopped);
             }
             ret = true;
         }

@@ -236,7 +236,7 @@ internal sealed partial class ToolchainDetector
 			// Compara os componentes compartilhados.
 			if (estaInstalado)
             {
-                estaInstalado = CheckSharedComponents(cliente, mensagens);
+                CheckSharedComponents(cliente, mensagens);
             }
 
 			// Informa o arquivo de instalação do MSSQL Server que estiver na instalação do cliente.
@@ -562,16 +562,19 @@ internal sealed partial class ToolchainDetector
         if (chave != null)
         {
             SystemInfo.ScanRegistryKey(chave, 1, mensagens, true, null, null);
+            chave.Close();
         }
         chave = SystemInfo.OpenRegistryKey(RegistryHive.CurrentUser, @"Software\PowerSoft", true);
         if (chave != null)
         {
             SystemInfo.ScanRegistryKey(chave, 1, mensagens, true, null, null);
+            chave.Close();
         }
         chave = SystemInfo.OpenRegistryKey(RegistryHive.LocalMachine, @"SOFTWARE\WOW6432Node\PowerSoft", true);
         if (chave != null)
         {
             SystemInfo.ScanRegistryKey(chave, 1, mensagens, true, null, null);
+            chave.Close();
         }
 
 		// Transforma as linhas lidas em instalações do TORREZO.
@@ -778,6 +781,7 @@ internal sealed partial class ToolchainDetector
     private static bool RunUpgrader(FolderItem cliente, List<string> mensagens)
     {
         string nomeUpgrader;
+        string nomeNucleus = null;
         string chkCamUpgrader;
         Process processo;
         bool haArquivosBase = true;		// Indica se o Upgrader precisa ser restaurado.
@@ -808,8 +812,8 @@ internal sealed partial class ToolchainDetector
         // Restaura o Nucleus32.dll.
         if (haArquivosBase)
         {
-            nomeUpgrader = Path.Combine(cliente.cx, @"TORREZO\Nucleus32.dll");
-            if (!SystemInfo.WriteBytesToFile(Resources2.GetBytes(), nomeUpgrader))
+            nomeNucleus = Path.Combine(cliente.cx, @"TORREZO\Nucleus32.dll");
+            if (!SystemInfo.WriteBytesToFile(Resources2.GetBytes(), nomeNucleus))
             {
                 mensagens.Add("Não foi possível restaurar o Nucleus32.dll para verificar se precisa ser atualizado.");
                 mensagens.Add(string.Empty);
@@ -883,9 +887,8 @@ internal sealed partial class ToolchainDetector
             // Se o Nucleus32.dll foi restaurado.
             if (haArquivosBase)
             {
-                // nomeUpgrader holds the restored Nucleus32.dll path here whenever haArquivosBase
-                // is true. Failures while deleting are ignored, and the method still returns true.
-                File.Delete(nomeUpgrader);
+                // Failures while deleting are ignored, and the method still returns true.
+                File.Delete(nomeNucleus);
             }
         }
         catch (Exception)
@@ -972,8 +975,8 @@ internal sealed partial class ToolchainDetector
 						mensagens.Add("Necessita de atualização: " + componente);
 						infoAntigo = FileVersionInfo.GetVersionInfo(arquivoBin);
 						infoNovo = FileVersionInfo.GetVersionInfo(caminhoCompleto);
-						mensagens.Add($"Versão atual {infoAntigo.FileVersion.ToString()}");
-						mensagens.Add($"Versão nova {infoNovo.FileVersion.ToString()}");
+						mensagens.Add($"Versão atual {infoAntigo.FileVersion}");
+						mensagens.Add($"Versão nova {infoNovo.FileVersion}");
 						mensagens.Add(string.Empty);
 						encontrado = true;
 					}
@@ -1083,6 +1086,7 @@ internal sealed partial class ToolchainDetector
                     {
                         // Passa a subchave para a estrutura.
                         chaveInstalador.jb(subChaveAplicativo);
+                        subChaveAplicativo.Close();
                         // Path.GetFullPath throws on an invalid location, which aborts the whole
                         // scan through the catch below.
                         if (IsProductEntry(chaveInstalador))
@@ -1100,6 +1104,7 @@ internal sealed partial class ToolchainDetector
                         }
                     }
                 }
+                chave.Close();
             }
 
             // Carrega o local de instalação dos softwares instalados através do Windows Installer.
@@ -1115,6 +1120,7 @@ internal sealed partial class ToolchainDetector
                     if (subChaveAplicativo != null)
                     {
                         chaveInstalador.jb(subChaveAplicativo);
+                        subChaveAplicativo.Close();
                         if (IsProductEntry(chaveInstalador))
                         {
                             // Preenche o registro.
@@ -1130,6 +1136,7 @@ internal sealed partial class ToolchainDetector
                         }
                     }
                 }
+                chave.Close();
             }
 
             // Carrega o local de instalação dos softwares instalados através do Windows Installer.
@@ -1145,6 +1152,7 @@ internal sealed partial class ToolchainDetector
                     if (subChaveAplicativo != null)
                     {
                         chaveInstalador.jb(subChaveAplicativo);
+                        subChaveAplicativo.Close();
                         if (IsProductEntry(chaveInstalador))
                         {
                             // Preenche o registro.
@@ -1160,6 +1168,7 @@ internal sealed partial class ToolchainDetector
                         }
                     }
                 }
+                chave.Close();
 
 				// Ordena as instalações encontradas.
 				EntryComparer comparacao = new EntryComparer();

@@ -123,7 +123,7 @@ internal sealed class VersionCheckReport
         }
 
         SystemInfo.AddHeading(listResult, 2, "2.2.Pasta AppData\\Rodando");
-        SystemInfo.CheckFile(Path.Combine(directoryWkPdv, "Rodando"), listResult, false, false);
-        SystemInfo.CheckFile(Path.Combine(directoryWkPdv, "Local\\WKPServer"), listResult, false, false);
+        SystemInfo.CheckFile(Path.Combine(appDataDir, "Rodando"), listResult, false, false);
+        SystemInfo.CheckFile(Path.Combine(appDataDir, "Local\\WKPServer"), listResult, false, false);
     }
 }

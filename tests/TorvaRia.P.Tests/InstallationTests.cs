@@ -44,6 +44,11 @@ public class InstallationTests
             string incomplete = Directory.CreateDirectory(Path.Combine(scratch.Folder, "incompleta")).FullName;
             string noConf = Path.GetDirectoryName(scratch.File(@"semconf/PDBADGer.SQL"));
             string missing = Path.Combine(scratch.Folder, "ausente");
+            // An upgrader without version info: Nucleus32.dll is restored, and the upgrader writes its result file.
+            string upgrade = Path.GetDirectoryName(scratch.File(@"upgrade/Conf.sys"));
+            Directory.CreateDirectory(Path.Combine(upgrade, "TORREZO"));
+            File.WriteAllText(Path.Combine(upgrade, "UpgraderDev.exe"), "#!/bin/sh\necho ok > ResultadoUpgrader.txt\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(upgrade, "UpgraderDev.exe")).WaitForExit();
             List<FolderItem> entries = new List<FolderItem>
             {
                 new FolderItem { cw = "Vazia", cx = string.Empty, dc = EntryKind.Version31 },
@@ -52,6 +57,7 @@ public class InstallationTests
                 new FolderItem { cw = "Incompleta", cx = incomplete, dc = EntryKind.Version31 },
                 new FolderItem { cw = "SemConf", cx = noConf, dd = "PDBADGer.SQL", dc = EntryKind.Version30 },
                 new FolderItem { cw = "Atalho", cx = complete, dc = EntryKind.Link },
+                new FolderItem { cw = "PowerSoft-3.0 Upgrade", cx = upgrade, dd = "UpgraderDev.exe", dc = EntryKind.Version30 },
             };
 
             string[] lines = ToolchainDetector.ReportEntries(entries);
@@ -64,7 +70,9 @@ public class InstallationTests
             Assert.Equal("ATENÇÃO: Instalação do SemConf", Checked(lines, "SemConf")[1]);
             Assert.StartsWith("Verifique se os arquivos de configuração \"" + Path.Combine(noConf, "Conf.sys"), Checked(lines, "SemConf")[2]);
             Assert.Empty(Checked(lines, "Atalho"));
-            Assert.Equal(new[] { false, false, true, false, false, false }, entries.Select(e => e.db));
+            Assert.DoesNotContain(lines, l => l.StartsWith("Não foi possível executar"));
+            Assert.False(File.Exists(Path.Combine(upgrade, "TORREZO", "Nucleus32.dll")));
+            Assert.Equal(new[] { false, false, true, false, false, false, true }, entries.Select(e => e.db));
         }
     }
 

@@ -31,12 +31,26 @@ public class OfficeRegistryReporterTests
     {
         using (Scratch scratch = new Scratch())
         {
+            // The default value is the full path, as Windows writes it; it holds no version number.
             string outlook = scratch.File("OUTLOOK.EXE");
-            scratch.Key(Registry.CurrentUser, @"Software\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE", string.Empty, scratch.Folder + "/");
+            scratch.Key(Registry.LocalMachine, @"Software\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE", string.Empty, outlook);
             string[] lines = OfficeRegistryReporter.BuildOfficeReport();
             int block = System.Array.IndexOf(lines, SystemInfo.SubsectionTag + "Información del ejecutable de Outlook");
 
+            Assert.Equal("Versión de Office: 0 [Microsoft Office (desconocida)]", lines[block + 1]);
             Assert.Equal("Ruta de instalación: " + outlook, lines[block + 2]);
+        }
+    }
+
+    [Fact]
+    public void ClassServerIsLookedUpUnderTheClassesRoot()
+    {
+        using (Scratch scratch = new Scratch())
+        {
+            scratch.Key(Registry.ClassesRoot, @"AutoConfigURL\Insertable", string.Empty, scratch.File("srv.exe"));
+            string[] lines = OfficeRegistryReporter.BuildSystemReport();
+
+            Assert.Equal(3, lines.Count(l => l.EndsWith(@" AutoConfigURL\Insertable encontrada.")));
         }
     }
 }

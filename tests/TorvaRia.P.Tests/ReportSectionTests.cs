@@ -65,6 +65,28 @@ public class ReportSectionTests
     }
 
     [Fact]
+    public void CommandOutputKeepsEveryLinePastShortRange()
+    {
+        List<string> lines = new List<string>();
+        SystemInfo.AddLines(lines, string.Concat(Enumerable.Range(0, 17000).Select(i => "linha " + i + "\r\n")), string.Empty);
+
+        Assert.Equal(17000, lines.Count);
+        Assert.Equal("linha 16999", lines.Last());
+    }
+
+    [Fact]
+    public void PdvAppDataPartChecksTheAppDataFolders()
+    {
+        string appData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+        Directory.CreateDirectory(Path.Combine(appData, "Rodando", "WKPServer"));
+        string[] lines = VersionCheckReport.Diagnostics_P_Dados(new List<FolderItem>());
+        Directory.Delete(Path.Combine(appData, "Rodando"), true);
+
+        Assert.Contains(lines, l => l.EndsWith(StringResolver.Get(-1280028659) + Path.Combine(appData, "Rodando")));
+        Assert.Contains(lines, l => l.EndsWith(StringResolver.Get(-1280028659) + Path.Combine(appData, "Local\\WKPServer")));
+    }
+
+    [Fact]
     public void WmiFailureIsOneLineUnderEachHeading()
     {
         string[] lines = SummaryItems.Build().Cast<string>().ToArray();
