@@ -9,19 +9,19 @@ using System.IO;
 internal static class ComponentKeys
 {
     // Por instalação, relativos à pasta da instalação.
-    public static readonly string[] dz = { "Conf.sys" };
-    public static readonly string[] el = { @"EXES\*.ini" };
-    public static readonly string[] em = { "*.log" };
-    public static readonly string[] ea = { @"EXES\ADGDPR.SYS" };
-    public static readonly string[] eb = { @"EXES\*.log" };
+    public static readonly string[] ConfSys = { "Conf.sys" };
+    public static readonly string[] ExesIni = { @"EXES\*.ini" };
+    public static readonly string[] InstallationLogs = { "*.log" };
+    public static readonly string[] AdgdprSys = { @"EXES\ADGDPR.SYS" };
+    public static readonly string[] ExesLogs = { @"EXES\*.log" };
 
     // Do equipamento, a partir das variáveis de ambiente.
-    public static readonly string[] eh = { @"%WINDIR%\ConfiguraBDE.ini" };
-    public static readonly string[] ec = { @"%WINDIR%\FisUtil.ini" };
-    public static readonly string[] ed = { @"%TEMP%\PowerSoft*.log" };
-    public static readonly string[] ee = { @"%APPDATA%\PowerSoft\*.log" };
-    public static readonly string[] ef = { @"%WINDIR%\PowerSoft.ini" };
-    public static readonly string[] eg = { @"%ProgramData%\PowerSoft\*.txt" };
+    public static readonly string[] ConfiguraBdeIni = { @"%WINDIR%\ConfiguraBDE.ini" };
+    public static readonly string[] FisUtilIni = { @"%WINDIR%\FisUtil.ini" };
+    public static readonly string[] TempLogs = { @"%TEMP%\PowerSoft*.log" };
+    public static readonly string[] AppDataLogs = { @"%APPDATA%\PowerSoft\*.log" };
+    public static readonly string[] PowerSoftIni = { @"%WINDIR%\PowerSoft.ini" };
+    public static readonly string[] ProgramDataTxt = { @"%ProgramData%\PowerSoft\*.txt" };
 
     /// <summary>
     /// Expands the environment variables; a relative pattern is joined to the installation folder
@@ -32,7 +32,7 @@ internal static class ComponentKeys
         string caminho = Environment.ExpandEnvironmentVariables(pattern);
         if (folder != null && !Path.IsPathRooted(caminho))
         {
-            caminho = Path.Combine(folder.cx, caminho);
+            caminho = Path.Combine(folder.Caminho, caminho);
         }
         return caminho;
     }
@@ -48,7 +48,7 @@ internal static class ComponentKeys
             string servico = GetService(item);
             if (servico != null)
             {
-                linhas.Add(SystemInfo.PadColumn(item.cw, servico, 40));
+                linhas.Add(SystemInfo.PadColumn(item.Descricao, servico, 40));
             }
         }
         if (linhas.Count == 0)
@@ -79,7 +79,7 @@ internal static class ComponentKeys
 
     private static string GetService(FolderItem item)
     {
-        switch (item.de())
+        switch (item.GetBanco())
         {
             case "MSSQLSERVER":
                 return "MSSQLSERVER";

@@ -7,6 +7,6 @@ internal sealed class EntryComparer : IComparer<FolderItem>
 {
     public int Compare(FolderItem x, FolderItem y)
     {
-        return string.Compare(x.cw, y.cw, true);
+        return string.Compare(x.Descricao, y.Descricao, true);
     }
 }

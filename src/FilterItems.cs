@@ -13,9 +13,9 @@ internal static class FilterItems
         int cabecalho = linhas.Count;
         foreach (FolderItem instalacao in instalacoes)
         {
-            if (string.IsNullOrEmpty(instalacao.cx) || !Directory.Exists(instalacao.cx))
+            if (string.IsNullOrEmpty(instalacao.Caminho) || !Directory.Exists(instalacao.Caminho))
             {
-                linhas.Add(SystemInfo.PadColumn(instalacao.cw, instalacao.cx, 40));
+                linhas.Add(SystemInfo.PadColumn(instalacao.Descricao, instalacao.Caminho, 40));
             }
         }
         if (linhas.Count == cabecalho)

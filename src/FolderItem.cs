@@ -5,43 +5,37 @@ using System.IO;
 /// </summary>
 internal sealed class FolderItem
 {
-    public string cw;       // Nome da instalação.
-    public string cx;       // Pasta da instalação.
-    public string cy;       // Pasta EXES.
-    public string cz;       // Versão.
-    public string dd;       // Arquivo indicado na instalação.
-    public bool da;         // ADGDPR.SYS presente na pasta EXES.
-    public bool db;         // Resultado da última verificação.
-    public EntryKind dc;    // Tipo da instalação.
-
-    public string Descricao { get { return cw; } }
-    public string Caminho { get { return cx; } }
-    public EntryKind Tipo { get { return dc; } }
+    public string Descricao;        // Nome da instalação.
+    public string Caminho;          // Pasta da instalação.
+    public string PastaExes;        // Pasta EXES.
+    public string Versao;           // Versão.
+    public string Arquivo;          // Arquivo indicado na instalação.
+    public bool AdgdprPresente;     // ADGDPR.SYS presente na pasta EXES.
+    public bool Completa;           // Resultado da última verificação.
+    public EntryKind Tipo;          // Tipo da instalação.
 
     /// <summary>
     /// The name upper-cased, as SystemInfo.FindFolderItem matches it.
     /// </summary>
-    public string _mask { get { return cw.ToUpperInvariant(); } }
-
     public string GetChave()
     {
-        return _mask;
+        return Descricao.ToUpperInvariant();
     }
 
     /// <summary>
     /// The database family, read from the start of the name; empty when the name tells none.
     /// </summary>
-    public string de()
+    public string GetBanco()
     {
-        if (cw.StartsWith("SQLEXPRESS"))
+        if (Descricao.StartsWith("SQLEXPRESS"))
         {
             return "SQLEXPRESS";
         }
-        if (cw.StartsWith("PowerSoft_MSSQL"))
+        if (Descricao.StartsWith("PowerSoft_MSSQL"))
         {
             return "MSSQLSERVER";
         }
-        if (cw.StartsWith("PowerSoft-3.0"))
+        if (Descricao.StartsWith("PowerSoft-3.0"))
         {
             return "PowerSoft-3.0";
         }
@@ -51,8 +45,8 @@ internal sealed class FolderItem
     /// <summary>
     /// The folder searched for the MSSQL Server installer: the EXES folder.
     /// </summary>
-    public string df()
+    public string GetPastaInstalador()
     {
-        return cy;
+        return PastaExes;
     }
 }

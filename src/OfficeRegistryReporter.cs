@@ -58,7 +58,7 @@ internal sealed class OfficeRegistryReporter
 		{
 			// GetItem takes the index as a by-ref object, so each int is boxed before the call.
 			object index = i;
-			string text = items.GetItem(ref index).kf.ToString();
+			string text = items.GetItem(ref index).ModuleName.ToString();
 			lines.Add($"Agent {i}: ModuleName={text},");
 		}
 	}

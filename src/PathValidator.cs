@@ -7,7 +7,7 @@ internal static class PathValidator
     /// True when the folder lies under Program Files (either view), where Windows keeps a user's
     /// own copies of settings under APPDATA.
     /// </summary>
-    public static bool le(string folder)
+    public static bool IsUnderProgramFiles(string folder)
     {
         string pasta = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         foreach (Environment.SpecialFolder raiz in new[] { Environment.SpecialFolder.ProgramFiles, Environment.SpecialFolder.ProgramFilesX86 })

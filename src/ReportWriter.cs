@@ -24,7 +24,7 @@ internal static class ReportWriter
     /// <summary>
     /// Lets the window repaint while the report is built on the UI thread.
     /// </summary>
-    public static void dx()
+    public static void DoEvents()
     {
         System.Windows.Forms.Application.DoEvents();
     }

@@ -66,9 +66,9 @@ internal static class SystemDiagnostics
         int cabecalho = linhas.Count;
         foreach (FolderItem instalacao in ToolchainDetector.ListedEntries)
         {
-            if (instalacao.dc == EntryKind.Unknown)
+            if (instalacao.Tipo == EntryKind.Unknown)
             {
-                linhas.Add(SystemInfo.PadColumn(instalacao.cw, instalacao.cx, 40));
+                linhas.Add(SystemInfo.PadColumn(instalacao.Descricao, instalacao.Caminho, 40));
             }
         }
         if (linhas.Count == cabecalho)

@@ -741,13 +741,13 @@ static class SystemInfo
     {
         foreach (FolderItem item in ap)
         {
-            if (string.Compare(item._mask, p, true) == 0)
+            if (string.Compare(item.GetChave(), p, true) == 0)
                 return item;
         }
 
         foreach (FolderItem item in ap)
         {
-            if (item._mask.StartsWith(p, StringComparison.OrdinalIgnoreCase))
+            if (item.GetChave().StartsWith(p, StringComparison.OrdinalIgnoreCase))
                 return item;
         }
         return null;

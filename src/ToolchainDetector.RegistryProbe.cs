@@ -7,7 +7,7 @@ internal sealed partial class ToolchainDetector
         /// <summary>
         /// Lê o nome, a versão, o fabricante e o local da instalação da chave; um valor ausente é lido como texto vazio.
         /// </summary>
-        public void jb(RegistryKey chave)
+        public void Read(RegistryKey chave)
         {
             Name = chave.GetValue("DisplayName", string.Empty).ToString();
             Version = chave.GetValue("DisplayVersion", string.Empty).ToString();

@@ -35,13 +35,13 @@ internal sealed partial class ToolchainDetector
 		SystemInfo.AddHeading(linhas, 2, "Outras instalações detectadas: ");
 		ListEntries(ListedEntries, linhas, "outros sistema");
 
-		// With nothing found the report ends here, so neither ReportWriter.dx nor the duplicate
+		// With nothing found the report ends here, so neither ReportWriter.DoEvents nor the duplicate
 		// check runs.
 		if (ScannedEntries.Count == 0 && ListedEntries.Count == 0)
         {
 			return linhas.ToArray();
 		}
-		ReportWriter.dx();
+		ReportWriter.DoEvents();
 
 		// Verifica instalações com o mesmo nome em locais diferentes.
 		CheckDuplicates(ListedEntries, ScannedEntries, linhas);
@@ -65,9 +65,9 @@ internal sealed partial class ToolchainDetector
         SystemInfo.AddHeading(linhas, 1, "Verificando versões do TORREZO instaladas no equipamento...");
         foreach (FolderItem cliente in clientes)
         {
-            SystemInfo.AddHeading(linhas, 2, "Analisando " + cliente.cw);
+            SystemInfo.AddHeading(linhas, 2, "Analisando " + cliente.Descricao);
             // Kinds without a case here, including Unknown, get only the heading and no check.
-            switch (cliente.dc)
+            switch (cliente.Tipo)
             {
                 case EntryKind.Version30:
                     CheckVersion30(cliente, linhas);
@@ -97,26 +97,26 @@ internal sealed partial class ToolchainDetector
         }
 
 		SystemInfo.AddHeading(linhas, 2, "Detectando versão do Configura BDE.exe...");
-		ReportWriter.dx();
+		ReportWriter.DoEvents();
 		// These calls pass null instead of an installation and run once, after every installation
 		// has been checked.
-		SystemInfo.CheckFiles(null, linhas, ComponentKeys.eh, true, false);
+		SystemInfo.CheckFiles(null, linhas, ComponentKeys.ConfiguraBdeIni, true, false);
 
 		SystemInfo.AddHeading(linhas, 2, "Detectando versão do FisUtil.exe...");
-		ReportWriter.dx();
-        SystemInfo.CheckFiles(null, linhas, ComponentKeys.ec, true, false);
+		ReportWriter.DoEvents();
+        SystemInfo.CheckFiles(null, linhas, ComponentKeys.FisUtilIni, true, false);
 
-		ReportWriter.dx();
-        SystemInfo.CheckFiles(null, linhas, ComponentKeys.ed, false, false);
+		ReportWriter.DoEvents();
+        SystemInfo.CheckFiles(null, linhas, ComponentKeys.TempLogs, false, false);
 
-		ReportWriter.dx();
-        SystemInfo.CheckFiles(null, linhas, ComponentKeys.ee, false, true);
+		ReportWriter.DoEvents();
+        SystemInfo.CheckFiles(null, linhas, ComponentKeys.AppDataLogs, false, true);
 
-		ReportWriter.dx();
-        SystemInfo.CheckFiles(null, linhas, ComponentKeys.ef, true, false);
+		ReportWriter.DoEvents();
+        SystemInfo.CheckFiles(null, linhas, ComponentKeys.PowerSoftIni, true, false);
 
-		ReportWriter.dx();
-        SystemInfo.CheckFiles(null, linhas, ComponentKeys.eg, false, false);
+		ReportWriter.DoEvents();
+        SystemInfo.CheckFiles(null, linhas, ComponentKeys.ProgramDataTxt, false, false);
 
 		// Retorna as mensagens
 		string[] mensagens = linhas.ToArray();
@@ -144,7 +144,7 @@ internal sealed partial class ToolchainDetector
         mensagens.Add(string.Format("{0,-40}   {1,-15}   {2,-80}", new string('-', 40), new string('-', 15), new string('-', 80)));
         foreach (FolderItem cliente in clientes)
         {
-            mensagens.Add(string.Format("{0,-40}   {1,-15}   {2,-80}", cliente.cw, cliente.cz, cliente.cx));
+            mensagens.Add(string.Format("{0,-40}   {1,-15}   {2,-80}", cliente.Descricao, cliente.Versao, cliente.Caminho));
         }
     }
 
@@ -160,7 +160,7 @@ internal sealed partial class ToolchainDetector
         {
             // Only 3.0 entries from the registry list are compared against the system
             // installations; other kinds are never alerted.
-            if (cliente.dc == EntryKind.Version30)
+            if (cliente.Tipo == EntryKind.Version30)
             {
                 bool mesmoNome = false;
                 bool outroLocal = false;
@@ -169,12 +169,12 @@ internal sealed partial class ToolchainDetector
                     // Names match ignoring case, but folders are compared with exact ordinal
                     // equality. Two paths that differ only in letter case therefore count as
                     // different locations.
-                    if (string.Compare(cliente2.cw.ToUpperInvariant(), cliente.cw.ToUpperInvariant(), true) == 0)
+                    if (string.Compare(cliente2.Descricao.ToUpperInvariant(), cliente.Descricao.ToUpperInvariant(), true) == 0)
                     {
                         mesmoNome = true;
                         // A system entry with no folder never counts as another location, and one
                         // differing folder is enough to raise the alert.
-                        if (!string.IsNullOrEmpty(cliente2.cx) && cliente.cx != cliente2.cx)
+                        if (!string.IsNullOrEmpty(cliente2.Caminho) && cliente.Caminho != cliente2.Caminho)
                         {
                             outroLocal = true;
                             break;
@@ -184,7 +184,7 @@ internal sealed partial class ToolchainDetector
 
                 if (mesmoNome && outroLocal)
                 {
-                    alertas.Add("Não execute a versão " + cliente.cw + " enquanto as versões do sistema estiverem abertas");
+                    alertas.Add("Não execute a versão " + cliente.Descricao + " enquanto as versões do sistema estiverem abertas");
                 }
             }
         }
@@ -203,17 +203,17 @@ internal sealed partial class ToolchainDetector
         if (estaInstalado)
         {
             // Verifica o Arquivo de configuração.
-            string arquivoConf = Path.Combine(cliente.cx, "Conf.sys");
+            string arquivoConf = Path.Combine(cliente.Caminho, "Conf.sys");
 
 			// Verifica o arquivo indicado na instalação.
-			string arquivoPDB = Path.Combine(cliente.cx, cliente.dd);
+			string arquivoPDB = Path.Combine(cliente.Caminho, cliente.Arquivo);
 
 			// Verifica se os dois arquivos existem.
 			estaInstalado = File.Exists(arquivoConf) && File.Exists(arquivoPDB);
             if (!estaInstalado)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Verifique se os arquivos de configuração \"" + arquivoConf + "\" e \"" + arquivoPDB);
                 mensagens.Add("Esses arquivos são indispensáveis para o adequado funcionamento do sistema. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
@@ -242,10 +242,10 @@ internal sealed partial class ToolchainDetector
 			// Informa o arquivo de instalação do MSSQL Server que estiver na instalação do cliente.
 			if (estaInstalado)
             {
-                if (cliente.de() == "MSSQLSERVER" || cliente.de() == "SQLEXPRESS")
+                if (cliente.GetBanco() == "MSSQLSERVER" || cliente.GetBanco() == "SQLEXPRESS")
                 {
                     // This notice only adds messages and never changes estaInstalado.
-                    string chkMSSql = Path.Combine(cliente.df(), "SQLEXPRESS.msi");
+                    string chkMSSql = Path.Combine(cliente.GetPastaInstalador(), "SQLEXPRESS.msi");
                     if (File.Exists(chkMSSql))
                     {
                         mensagens.Add("ATENÇÃO: Instalador do MSSQL Server presente na instalação.");
@@ -258,43 +258,43 @@ internal sealed partial class ToolchainDetector
 			// Verifica os componentes da instalação.
 			if (estaInstalado)
             {
-                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.dz, true, false);
-                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.el, true, false);
-                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.em, false, false);
-                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.ea, true, false);
-                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.eb, false, false);
+                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.ConfSys, true, false);
+                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.ExesIni, true, false);
+                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.InstallationLogs, false, false);
+                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.AdgdprSys, true, false);
+                SystemInfo.CheckFiles(cliente, mensagens, ComponentKeys.ExesLogs, false, false);
 
-				// When de() returns "PowerSoft-3.0", only UpgraderDev.exe is required. Otherwise
-				// the upgrader name depends on whether de() names one of the two MSSQL instances.
-				if (cliente.de() != "PowerSoft-3.0")
+				// When GetBanco() returns "PowerSoft-3.0", only UpgraderDev.exe is required. Otherwise
+				// the upgrader name depends on whether GetBanco() names one of the two MSSQL instances.
+				if (cliente.GetBanco() != "PowerSoft-3.0")
                 {
                     string camUpgrader;
-                    if (cliente.de() == "MSSQLSERVER" || cliente.de() == "SQLEXPRESS")
+                    if (cliente.GetBanco() == "MSSQLSERVER" || cliente.GetBanco() == "SQLEXPRESS")
                     {
-                        camUpgrader = Path.Combine(cliente.cx, "UpgraderSQL.exe");
+                        camUpgrader = Path.Combine(cliente.Caminho, "UpgraderSQL.exe");
                     }
                     else
                     {
-                        camUpgrader = Path.Combine(cliente.cx, "Upgrader.exe");
+                        camUpgrader = Path.Combine(cliente.Caminho, "Upgrader.exe");
                     }
                     // &= does not short-circuit, so both files are always checked and each gets
                     // its own messages, even when an earlier one is missing.
                     estaInstalado &= SystemInfo.CheckFile(camUpgrader, mensagens, true, false);
 
-                    camUpgrader = Path.Combine(cliente.cx, "VideoHelps.exe");
+                    camUpgrader = Path.Combine(cliente.Caminho, "VideoHelps.exe");
                     estaInstalado &= SystemInfo.CheckFile(camUpgrader, mensagens, true, false);
                 }
                 else
                 {
-					string camUpgrader = Path.Combine(cliente.cx, "UpgraderDev.exe");
+					string camUpgrader = Path.Combine(cliente.Caminho, "UpgraderDev.exe");
 					estaInstalado &= SystemInfo.CheckFile(camUpgrader, mensagens, true, false);
 				}
 			}
         }
 
-        // The result is kept on the entry in db as well as returned.
-        cliente.db = estaInstalado;
-        return cliente.db;
+        // The result is kept on the entry in Completa as well as returned.
+        cliente.Completa = estaInstalado;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -305,29 +305,29 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckVersion31(FolderItem cliente, List<string> mensagens)
     {
-        // db starts false, so a failed CheckFolder leaves the entry marked incomplete.
-        cliente.db = false;
+        // Completa starts false, so a failed CheckFolder leaves the entry marked incomplete.
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // &= evaluates both File.Exists calls, and a single message covers either file
             // missing.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "Nucleus32.dll"));
-            cliente.db &= File.Exists(Path.Combine(cliente.cx, "CPF.EXE"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "Nucleus32.dll"));
+            cliente.Completa &= File.Exists(Path.Combine(cliente.Caminho, "CPF.EXE"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
             else
             {
                 // Verifica se variável de ambiente APPDATA existe.
                 string diretorioLogUsuario = null;
-                // APPDATA is read only when PathValidator.le accepts the folder. Otherwise the
+                // APPDATA is read only when PathValidator.IsUnderProgramFiles accepts the folder. Otherwise the
                 // DEBUG hint below is shown.
-                if (PathValidator.le(cliente.cx))
+                if (PathValidator.IsUnderProgramFiles(cliente.Caminho))
                 {
                     diretorioLogUsuario = Environment.GetEnvironmentVariable("APPDATA");
                 }
@@ -344,7 +344,7 @@ internal sealed partial class ToolchainDetector
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -355,23 +355,23 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckCloud(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Nucleus32.dll e Exesql.dll existem na instalação.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "Nucleus32.dll"));
-            cliente.db &= File.Exists(Path.Combine(cliente.cx, "Exesql.dll"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "Nucleus32.dll"));
+            cliente.Completa &= File.Exists(Path.Combine(cliente.Caminho, "Exesql.dll"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -382,22 +382,22 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckVersion25(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Verifica se o arquivo existe na instalação.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "CNFWINU32.dll"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "CNFWINU32.dll"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -408,22 +408,22 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckApp(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Verifica se o Singular.OleDb.dll está na instalação do cliente.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "Singular.OleDb.dll"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "Singular.OleDb.dll"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -434,22 +434,22 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckFirebird(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Verifica se o CrystalReports9_FB.dll do Firebird está na instalação do cliente.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "CrystalReports9_FB.dll"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "CrystalReports9_FB.dll"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -460,22 +460,22 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckWebService(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Verifica se o executável está na instalação do cliente.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "FisLoja.exe"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "FisLoja.exe"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -486,22 +486,22 @@ internal sealed partial class ToolchainDetector
     /// <returns>Se a instalação está ou não completa.</returns>
     private static bool CheckThinWebService(FolderItem cliente, List<string> mensagens)
     {
-        cliente.db = false;
+        cliente.Completa = false;
 
 		// Verifica se a pasta não é inválida e se existe.
 		if (CheckFolder(cliente, mensagens))
         {
             // Verifica se o executável está na instalação do cliente.
-            cliente.db = File.Exists(Path.Combine(cliente.cx, "FisLoja.exe"));
-            if (!cliente.db)
+            cliente.Completa = File.Exists(Path.Combine(cliente.Caminho, "FisLoja.exe"));
+            if (!cliente.Completa)
             {
                 // Adiciona alerta.
-                mensagens.Add("ATENÇÃO: Instalação do " + cliente.cw);
+                mensagens.Add("ATENÇÃO: Instalação do " + cliente.Descricao);
                 mensagens.Add("Arquivos indispensáveis não encontrados. Assim sendo, por favor, procure a interveniência da Equipe de Suporte Técnico.");
             }
         }
 
-        return cliente.db;
+        return cliente.Completa;
     }
 
     /// <summary>
@@ -513,7 +513,7 @@ internal sealed partial class ToolchainDetector
     private static bool CheckFolder(FolderItem cliente, List<string> mensagens)
     {
         // Caso a pasta da instalação seja inválida.
-        if (string.IsNullOrEmpty(cliente.cx))
+        if (string.IsNullOrEmpty(cliente.Caminho))
         {
             // A null or empty folder is caught before Directory.Exists, so the message says the
             // folder is invalid rather than not found.
@@ -522,18 +522,18 @@ internal sealed partial class ToolchainDetector
         }
 
         // Verifica se a pasta da instalação não existe.
-        if (!Directory.Exists(cliente.cx))
+        if (!Directory.Exists(cliente.Caminho))
         {
-            mensagens.Add("ATENÇÃO: Pasta de instalação não encontrada: " + cliente.cx);
+            mensagens.Add("ATENÇÃO: Pasta de instalação não encontrada: " + cliente.Caminho);
             return false;
         }
 
-        mensagens.Add("Pasta de instalação: " + cliente.cx);
+        mensagens.Add("Pasta de instalação: " + cliente.Caminho);
 
         // Imprime a versão caso esteja preenchida.
-        if (!string.IsNullOrWhiteSpace(cliente.cz))
+        if (!string.IsNullOrWhiteSpace(cliente.Versao))
         {
-            mensagens.Add("Pasta Exes: " + cliente.cz);
+            mensagens.Add("Pasta Exes: " + cliente.Versao);
         }
 
         return true;
@@ -589,9 +589,9 @@ internal sealed partial class ToolchainDetector
                 // Cria um objeto TORREZO que será anexado em instalacoes.
                 instalacaoAplicacoes3 = new FolderItem
                 {
-                    cw = linhaMensagemTrim.Substring(1).Trim(),
-                    dc = EntryKind.Unknown,
-                    da = false
+                    Descricao = linhaMensagemTrim.Substring(1).Trim(),
+                    Tipo = EntryKind.Unknown,
+                    AdgdprPresente = false
                 };
 
                 // Procura as informações da chave.
@@ -617,75 +617,75 @@ internal sealed partial class ToolchainDetector
 						// Pega o caminho da instalação.
 						if (restoLinhaMensagemTrim_1 == "PathName")
                         {
-                            instalacaoAplicacoes3.dc = EntryKind.Version30;
+                            instalacaoAplicacoes3.Tipo = EntryKind.Version30;
                             // The StartsWith tests run in order and the first match wins. Every
                             // PathName line sets Version30 first, and only the two webservice
                             // branches replace it.
-                            if (instalacaoAplicacoes3.cw.StartsWith(@"SQLEXPRESS"))
+                            if (instalacaoAplicacoes3.Descricao.StartsWith(@"SQLEXPRESS"))
                             {
                                 // The folder is the PathName value joined with the key name minus
                                 // its first 3 characters, by plain string concatenation with no
                                 // separator added. For a key "SQLEXPRESS_X" the appended part is
                                 // "EXPRESS_X". GetFullPath then normalises the result and throws
                                 // on characters that are invalid in a path.
-                                instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.cw.Substring(3));
-                                instalacaoAplicacoes3.cy = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.cx, "EXES"));
-                                instalacaoAplicacoes3.dd = "PDBADGer.SQL";
+                                instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.Descricao.Substring(3));
+                                instalacaoAplicacoes3.PastaExes = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.Caminho, "EXES"));
+                                instalacaoAplicacoes3.Arquivo = "PDBADGer.SQL";
                             }
 
 							// Caminho de uma versão de produção 
-							else if (instalacaoAplicacoes3.cw.StartsWith(@"PowerSoft_MSSQL_3.0"))
+							else if (instalacaoAplicacoes3.Descricao.StartsWith(@"PowerSoft_MSSQL_3.0"))
 							{
 								// This is the same join as above but drops 5 characters, so for
 								// "PowerSoft_MSSQL_3.0" the appended part is "Soft_MSSQL_3.0".
-								instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.cw.Substring(5));
-								instalacaoAplicacoes3.cy = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.cx, "EXES"));
-								instalacaoAplicacoes3.dd = "PDBADGer.SQL";
+								instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.Descricao.Substring(5));
+								instalacaoAplicacoes3.PastaExes = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.Caminho, "EXES"));
+								instalacaoAplicacoes3.Arquivo = "PDBADGer.SQL";
 							}
 
 							// Caminho de uma versão de produção 
-							else if (instalacaoAplicacoes3.cw.StartsWith(@"PowerSoft0_3.0"))
+							else if (instalacaoAplicacoes3.Descricao.StartsWith(@"PowerSoft0_3.0"))
 							{
-								instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.cw.Substring(5));
-								instalacaoAplicacoes3.cy = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.cx, "EXES"));
-								instalacaoAplicacoes3.dd = "PDBADGer.TXT";
+								instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2 + instalacaoAplicacoes3.Descricao.Substring(5));
+								instalacaoAplicacoes3.PastaExes = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.Caminho, "EXES"));
+								instalacaoAplicacoes3.Arquivo = "PDBADGer.TXT";
 							}
 
 							// Caminho de uma versão do webservice.
-							else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.0 - Cloud"))
+							else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.0 - Cloud"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.WebService;
-                                instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2);
+                                instalacaoAplicacoes3.Tipo = EntryKind.WebService;
+                                instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2);
                                 // For webservice entries the EXES folder is the installation
                                 // folder itself, not a subfolder of it.
-                                instalacaoAplicacoes3.cy = instalacaoAplicacoes3.cx;
-                                instalacaoAplicacoes3.dd = "FisLoja.exe";
+                                instalacaoAplicacoes3.PastaExes = instalacaoAplicacoes3.Caminho;
+                                instalacaoAplicacoes3.Arquivo = "FisLoja.exe";
                             }
 
 							// Caminho de uma versão usada com o Webservice "fino".
-							else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.0 - RPAWS (Fino)"))
+							else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.0 - RPAWS (Fino)"))
 							{
-								instalacaoAplicacoes3.dc = EntryKind.ThinWebService;
-								instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2);
-								instalacaoAplicacoes3.cy = instalacaoAplicacoes3.cx;
-								instalacaoAplicacoes3.dd = "FisLoja.exe";
+								instalacaoAplicacoes3.Tipo = EntryKind.ThinWebService;
+								instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2);
+								instalacaoAplicacoes3.PastaExes = instalacaoAplicacoes3.Caminho;
+								instalacaoAplicacoes3.Arquivo = "FisLoja.exe";
 							}
 
 							// As demais versões.
 							else
                             {
-                                instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2);
-                                instalacaoAplicacoes3.cy = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.cx, @"EXES"));
+                                instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2);
+                                instalacaoAplicacoes3.PastaExes = Path.GetFullPath(Path.Combine(instalacaoAplicacoes3.Caminho, @"EXES"));
                                 // The executable name comes from characters 2 to 4 of the key
                                 // name, so a key "xxFISabc" gives "FISLoja.exe". Key names shorter
                                 // than 5 characters make Substring throw, and nothing in this
                                 // method catches it.
-                                instalacaoAplicacoes3.dd = instalacaoAplicacoes3.cw.Substring(2, 3) + "Loja.exe";
+                                instalacaoAplicacoes3.Arquivo = instalacaoAplicacoes3.Descricao.Substring(2, 3) + "Loja.exe";
 
 								// Corrige para Modinha.
-								if (instalacaoAplicacoes3.dd == "MODLoja.exe")
+								if (instalacaoAplicacoes3.Arquivo == "MODLoja.exe")
 								{
-									instalacaoAplicacoes3.dd = "ModLoja.exe";
+									instalacaoAplicacoes3.Arquivo = "ModLoja.exe";
 								}
 							}
                         }
@@ -693,38 +693,38 @@ internal sealed partial class ToolchainDetector
 						// Caminho do pacote de instalação.
 						else if (restoLinhaMensagemTrim_1 == "PackagePath")
                         {
-                            instalacaoAplicacoes3.cx = Path.GetFullPath(restoLinhaMensagemTrim_2);
+                            instalacaoAplicacoes3.Caminho = Path.GetFullPath(restoLinhaMensagemTrim_2);
                             // PackagePath overwrites any folder already set from PathName in the
-                            // same key, so when both values exist the one listed later decides cx.
+                            // same key, so when both values exist the one listed later decides Caminho.
                             // Names that match none of the prefixes below keep their current kind,
                             // which is Unknown when no PathName line was read.
-                            if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.0 DEV"))
+                            if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.0 DEV"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.Version31;
-                                PathValidator.le(instalacaoAplicacoes3.cx);
+                                instalacaoAplicacoes3.Tipo = EntryKind.Version31;
+                                PathValidator.IsUnderProgramFiles(instalacaoAplicacoes3.Caminho);
                             }
-                            else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.1 DEV"))
+                            else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.1 DEV"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.Cloud;
+                                instalacaoAplicacoes3.Tipo = EntryKind.Cloud;
                             }
-                            else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.0 Firebird"))
+                            else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.0 Firebird"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.Version25;
+                                instalacaoAplicacoes3.Tipo = EntryKind.Version25;
                             }
-                            else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.2 DEV"))
+                            else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.2 DEV"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.Firebird;
+                                instalacaoAplicacoes3.Tipo = EntryKind.Firebird;
 
 								// Relaciona com uma instalação anterior já encontrada.
-								instalacaoAplicacoes3.cx = instalacoes.FirstOrDefault(ie => ie.cw.Contains("PowerSoft-3.0") ||
-                                    ie.cw.Contains("PowerSoft0_3.0") ||
-                                    ie.cw.Contains("PowerSoft_MSSQL_3.0") ||
-                                    ie.cw.Contains("PowerSoft-3.1")
-                                )?.cx;
+								instalacaoAplicacoes3.Caminho = instalacoes.FirstOrDefault(ie => ie.Descricao.Contains("PowerSoft-3.0") ||
+                                    ie.Descricao.Contains("PowerSoft0_3.0") ||
+                                    ie.Descricao.Contains("PowerSoft_MSSQL_3.0") ||
+                                    ie.Descricao.Contains("PowerSoft-3.1")
+                                )?.Caminho;
                             }
-                            else if (instalacaoAplicacoes3.cw.StartsWith("PowerSoft-3.0 - Primavera"))
+                            else if (instalacaoAplicacoes3.Descricao.StartsWith("PowerSoft-3.0 - Primavera"))
                             {
-                                instalacaoAplicacoes3.dc = EntryKind.App;
+                                instalacaoAplicacoes3.Tipo = EntryKind.App;
                             }
                         }
 
@@ -734,16 +734,16 @@ internal sealed partial class ToolchainDetector
                             // Whether Versao is skipped depends on line order. It is ignored only
                             // if the PackagePath line that sets Version25 came first, and Build
                             // replaces it only when Build comes after.
-                            if (instalacaoAplicacoes3.dc != EntryKind.Version25)
+                            if (instalacaoAplicacoes3.Tipo != EntryKind.Version25)
                             {
-                                instalacaoAplicacoes3.cz = restoLinhaMensagemTrim_2;
+                                instalacaoAplicacoes3.Versao = restoLinhaMensagemTrim_2;
                             }
                         }
 
 						// Pega o número de build da versão 2.5.
-						else if (restoLinhaMensagemTrim_1 == "Build" && instalacaoAplicacoes3.dc == EntryKind.Version25)
+						else if (restoLinhaMensagemTrim_1 == "Build" && instalacaoAplicacoes3.Tipo == EntryKind.Version25)
                         {
-                            instalacaoAplicacoes3.cz = restoLinhaMensagemTrim_2;
+                            instalacaoAplicacoes3.Versao = restoLinhaMensagemTrim_2;
                         }
                     }
                 }
@@ -754,10 +754,10 @@ internal sealed partial class ToolchainDetector
                 i = j - 1;
 
                 // Caso tenha pasta válida, preenche o caminho do arquivo que indica que está ativa a PDB do Adager.
-                if (instalacaoAplicacoes3.dc == EntryKind.Version30 && !string.IsNullOrEmpty(instalacaoAplicacoes3.cy))
+                if (instalacaoAplicacoes3.Tipo == EntryKind.Version30 && !string.IsNullOrEmpty(instalacaoAplicacoes3.PastaExes))
                 {
-                    string camArqAdGdPrBkp = Path.Combine(instalacaoAplicacoes3.cy, "ADGDPR.SYS");
-                    instalacaoAplicacoes3.da = File.Exists(camArqAdGdPrBkp);
+                    string camArqAdGdPrBkp = Path.Combine(instalacaoAplicacoes3.PastaExes, "ADGDPR.SYS");
+                    instalacaoAplicacoes3.AdgdprPresente = File.Exists(camArqAdGdPrBkp);
                 }
 
                 // Adiciona como instalação encontrada.
@@ -790,7 +790,7 @@ internal sealed partial class ToolchainDetector
         SystemInfo.AddHeading(mensagens, 4, "Executando upgrade da versão...");
 
 		// Verifica se o Upgrader existe.
-		nomeUpgrader = Path.Combine(cliente.cx, cliente.dd);
+		nomeUpgrader = Path.Combine(cliente.Caminho, cliente.Arquivo);
         if (!File.Exists(nomeUpgrader))
         {
             mensagens.Add("O Upgrader não existiu no diretório de trabalho: " + nomeUpgrader);
@@ -812,8 +812,8 @@ internal sealed partial class ToolchainDetector
         // Restaura o Nucleus32.dll.
         if (haArquivosBase)
         {
-            nomeNucleus = Path.Combine(cliente.cx, @"TORREZO\Nucleus32.dll");
-            if (!SystemInfo.WriteBytesToFile(Resources2.GetBytes(), nomeNucleus))
+            nomeNucleus = Path.Combine(cliente.Caminho, @"TORREZO\Nucleus32.dll");
+            if (!SystemInfo.WriteBytesToFile(Resources.GetBytes(), nomeNucleus))
             {
                 mensagens.Add("Não foi possível restaurar o Nucleus32.dll para verificar se precisa ser atualizado.");
                 mensagens.Add(string.Empty);
@@ -822,7 +822,7 @@ internal sealed partial class ToolchainDetector
         }
 
 		// Apaga o resultado do Upgrader.
-		chkCamUpgrader = Path.Combine(cliente.cx, "ResultadoUpgrader.txt");
+		chkCamUpgrader = Path.Combine(cliente.Caminho, "ResultadoUpgrader.txt");
         // The previous result file is removed first, so its presence after the run can only come
         // from this run. If it cannot be removed, the upgrader is not started.
         try
@@ -848,7 +848,7 @@ internal sealed partial class ToolchainDetector
                 // Configura a instancia do processo.
                 processo.StartInfo.FileName = nomeUpgrader;
                 processo.StartInfo.Arguments = string.Empty;
-                processo.StartInfo.WorkingDirectory = cliente.cx;
+                processo.StartInfo.WorkingDirectory = cliente.Caminho;
 
 				// Executa o comando e espera a sua conclusão.
                 processo.Start();
@@ -959,7 +959,7 @@ internal sealed partial class ToolchainDetector
 		try
         {
             // Obtém todos os arquivos dentro da pasta.
-            string[] arquivosBin = Directory.GetFiles(cliente.cx, padrao);
+            string[] arquivosBin = Directory.GetFiles(cliente.Caminho, padrao);
             foreach (string arquivoBin in arquivosBin)
             {
                 // Obtém o arquivo com que comparar o qual tenha mesmo nome.
@@ -1000,7 +1000,7 @@ internal sealed partial class ToolchainDetector
     private static bool CheckWritePermission(FolderItem cliente, List<string> mensagens)
     {
         // Arquivo de Teste.
-        string arquivo = Path.Combine(cliente.cx, "PesqUpd.a3");
+        string arquivo = Path.Combine(cliente.Caminho, "PesqUpd.a3");
         string conteudo = DateTime.UtcNow.ToString("hh:mm:ss dd/MM/yyyy");
 
         try
@@ -1085,7 +1085,7 @@ internal sealed partial class ToolchainDetector
                     if (subChaveAplicativo != null)
                     {
                         // Passa a subchave para a estrutura.
-                        chaveInstalador.jb(subChaveAplicativo);
+                        chaveInstalador.Read(subChaveAplicativo);
                         subChaveAplicativo.Close();
                         // Path.GetFullPath throws on an invalid location, which aborts the whole
                         // scan through the catch below.
@@ -1094,9 +1094,9 @@ internal sealed partial class ToolchainDetector
                             // Preenche o registro.
                             FolderItem instalacaoA3 = new FolderItem
                             {
-                                cw = chaveInstalador.Name.Trim(),
-                                cz = chaveInstalador.Version.Trim(),
-                                cx = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
+                                Descricao = chaveInstalador.Name.Trim(),
+                                Versao = chaveInstalador.Version.Trim(),
+                                Caminho = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
                             };
 
                             // Adiciona o registro na lista.
@@ -1119,16 +1119,16 @@ internal sealed partial class ToolchainDetector
                     // Passa a subchave para a estrutura.
                     if (subChaveAplicativo != null)
                     {
-                        chaveInstalador.jb(subChaveAplicativo);
+                        chaveInstalador.Read(subChaveAplicativo);
                         subChaveAplicativo.Close();
                         if (IsProductEntry(chaveInstalador))
                         {
                             // Preenche o registro.
                             FolderItem instalacaoA3 = new FolderItem
                             {
-                                cw = chaveInstalador.Name.Trim(),
-                                cz = chaveInstalador.Version.Trim(),
-                                cx = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
+                                Descricao = chaveInstalador.Name.Trim(),
+                                Versao = chaveInstalador.Version.Trim(),
+                                Caminho = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
                             };
 
                             // Adiciona o registro na lista.
@@ -1151,16 +1151,16 @@ internal sealed partial class ToolchainDetector
                     // Passa a subchave para a estrutura.
                     if (subChaveAplicativo != null)
                     {
-                        chaveInstalador.jb(subChaveAplicativo);
+                        chaveInstalador.Read(subChaveAplicativo);
                         subChaveAplicativo.Close();
                         if (IsProductEntry(chaveInstalador))
                         {
                             // Preenche o registro.
                             FolderItem instalacaoA3 = new FolderItem
                             {
-                                cw = chaveInstalador.Name.Trim(),
-                                cz = chaveInstalador.Version.Trim(),
-                                cx = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
+                                Descricao = chaveInstalador.Name.Trim(),
+                                Versao = chaveInstalador.Version.Trim(),
+                                Caminho = string.IsNullOrWhiteSpace(chaveInstalador.InstallLocation) ? string.Empty : Path.GetFullPath(chaveInstalador.InstallLocation),
                             };
 
                             // Adiciona o registro na lista.

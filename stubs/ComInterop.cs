@@ -22,7 +22,7 @@ public interface IComItemCollection
 [ComImport, Guid("7B2D6E51-3C0A-4F8E-9A61-2E5C9D1F0A02")]
 public interface ListItem
 {
-    object kf { get; }
+    object ModuleName { get; }
     string Subject { get; }
     string Keywords { get; }
 }

@@ -15,11 +15,11 @@ public class FilePatternTests
             string temp = Environment.GetEnvironmentVariable("TEMP");
             Environment.SetEnvironmentVariable("TEMP", Path.GetDirectoryName(log));
             List<string> found = new List<string>(), notFound = new List<string>();
-            bool inInstallation = SystemInfo.CheckFiles(new FolderItem { cx = Path.GetDirectoryName(conf) }, found, ComponentKeys.dz, true, false);
-            bool inTemp = SystemInfo.CheckFiles(null, found, ComponentKeys.ed, false, false);
+            bool inInstallation = SystemInfo.CheckFiles(new FolderItem { Caminho = Path.GetDirectoryName(conf) }, found, ComponentKeys.ConfSys, true, false);
+            bool inTemp = SystemInfo.CheckFiles(null, found, ComponentKeys.TempLogs, false, false);
             Environment.SetEnvironmentVariable("TEMP", temp);
-            bool noFolder = SystemInfo.CheckFiles(new FolderItem { cx = Path.Combine(scratch.Folder, "ausente") }, notFound, ComponentKeys.dz, true, false);
-            bool noMatch = SystemInfo.CheckFiles(new FolderItem { cx = scratch.Folder }, notFound, ComponentKeys.dz, true, false);
+            bool noFolder = SystemInfo.CheckFiles(new FolderItem { Caminho = Path.Combine(scratch.Folder, "ausente") }, notFound, ComponentKeys.ConfSys, true, false);
+            bool noMatch = SystemInfo.CheckFiles(new FolderItem { Caminho = scratch.Folder }, notFound, ComponentKeys.ConfSys, true, false);
 
             Assert.True(inInstallation && inTemp && noFolder && noMatch);
             Assert.Contains(found, l => l.EndsWith(StringResolver.Get(-1280028659) + conf));

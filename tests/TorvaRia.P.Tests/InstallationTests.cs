@@ -22,7 +22,7 @@ public class InstallationTests
 
             string[] lines = ToolchainDetector.BuildReport();
 
-            Assert.Equal(new[] { "Alfa Loja", "Microsoft Shared Tools", "Zeta Loja" }, ToolchainDetector.ScannedEntries.Select(e => e.cw));
+            Assert.Equal(new[] { "Alfa Loja", "Microsoft Shared Tools", "Zeta Loja" }, ToolchainDetector.ScannedEntries.Select(e => e.Descricao));
             Assert.Contains(string.Format("{0,-40}   {1,-15}   {2,-80}", "Zeta Loja", "3.0.7", scratch.Folder), lines);
             Assert.DoesNotContain(lines, l => l.Contains("Outro Produto"));
         }
@@ -51,13 +51,13 @@ public class InstallationTests
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(upgrade, "UpgraderDev.exe")).WaitForExit();
             List<FolderItem> entries = new List<FolderItem>
             {
-                new FolderItem { cw = "Vazia", cx = string.Empty, dc = EntryKind.Version31 },
-                new FolderItem { cw = "Ausente", cx = missing, dc = EntryKind.Version31 },
-                new FolderItem { cw = "Completa", cx = complete, dc = EntryKind.Version31 },
-                new FolderItem { cw = "Incompleta", cx = incomplete, dc = EntryKind.Version31 },
-                new FolderItem { cw = "SemConf", cx = noConf, dd = "PDBADGer.SQL", dc = EntryKind.Version30 },
-                new FolderItem { cw = "Atalho", cx = complete, dc = EntryKind.Link },
-                new FolderItem { cw = "PowerSoft-3.0 Upgrade", cx = upgrade, dd = "UpgraderDev.exe", dc = EntryKind.Version30 },
+                new FolderItem { Descricao = "Vazia", Caminho = string.Empty, Tipo = EntryKind.Version31 },
+                new FolderItem { Descricao = "Ausente", Caminho = missing, Tipo = EntryKind.Version31 },
+                new FolderItem { Descricao = "Completa", Caminho = complete, Tipo = EntryKind.Version31 },
+                new FolderItem { Descricao = "Incompleta", Caminho = incomplete, Tipo = EntryKind.Version31 },
+                new FolderItem { Descricao = "SemConf", Caminho = noConf, Arquivo = "PDBADGer.SQL", Tipo = EntryKind.Version30 },
+                new FolderItem { Descricao = "Atalho", Caminho = complete, Tipo = EntryKind.Link },
+                new FolderItem { Descricao = "PowerSoft-3.0 Upgrade", Caminho = upgrade, Arquivo = "UpgraderDev.exe", Tipo = EntryKind.Version30 },
             };
 
             string[] lines = ToolchainDetector.ReportEntries(entries);
@@ -72,7 +72,7 @@ public class InstallationTests
             Assert.Empty(Checked(lines, "Atalho"));
             Assert.DoesNotContain(lines, l => l.StartsWith("Não foi possível executar"));
             Assert.False(File.Exists(Path.Combine(upgrade, "TORREZO", "Nucleus32.dll")));
-            Assert.Equal(new[] { false, false, true, false, false, false, true }, entries.Select(e => e.db));
+            Assert.Equal(new[] { false, false, true, false, false, false, true }, entries.Select(e => e.Completa));
         }
     }
 
@@ -80,11 +80,11 @@ public class InstallationTests
     public void SameNameInAnotherFolderIsAlerted()
     {
         MethodInfo checkDuplicates = typeof(ToolchainDetector).GetMethod("CheckDuplicates", BindingFlags.NonPublic | BindingFlags.Static);
-        List<FolderItem> listed = new List<FolderItem> { new FolderItem { cw = "PowerSoft_MSSQL_3.0 Loja", cx = "/opt/loja", dc = EntryKind.Version30 } };
+        List<FolderItem> listed = new List<FolderItem> { new FolderItem { Descricao = "PowerSoft_MSSQL_3.0 Loja", Caminho = "/opt/loja", Tipo = EntryKind.Version30 } };
         List<string> elsewhere = new List<string>(), sameFolder = new List<string>();
 
-        checkDuplicates.Invoke(null, new object[] { listed, new List<FolderItem> { new FolderItem { cw = "POWERSOFT_MSSQL_3.0 LOJA", cx = "/opt/outra" } }, elsewhere });
-        checkDuplicates.Invoke(null, new object[] { listed, new List<FolderItem> { new FolderItem { cw = "PowerSoft_MSSQL_3.0 Loja", cx = "/opt/loja" } }, sameFolder });
+        checkDuplicates.Invoke(null, new object[] { listed, new List<FolderItem> { new FolderItem { Descricao = "POWERSOFT_MSSQL_3.0 LOJA", Caminho = "/opt/outra" } }, elsewhere });
+        checkDuplicates.Invoke(null, new object[] { listed, new List<FolderItem> { new FolderItem { Descricao = "PowerSoft_MSSQL_3.0 Loja", Caminho = "/opt/loja" } }, sameFolder });
 
         Assert.Equal(new[] { "Não execute a versão PowerSoft_MSSQL_3.0 Loja enquanto as versões do sistema estiverem abertas" }, elsewhere);
         Assert.Empty(sameFolder);
@@ -93,7 +93,7 @@ public class InstallationTests
     [Fact]
     public void ExactNameWinsOverAnEarlierPrefix()
     {
-        List<FolderItem> items = new List<FolderItem> { new FolderItem { cw = "Sistema PDV Antigo" }, new FolderItem { cw = "Sistema PDV" } };
+        List<FolderItem> items = new List<FolderItem> { new FolderItem { Descricao = "Sistema PDV Antigo" }, new FolderItem { Descricao = "Sistema PDV" } };
 
         Assert.Same(items[1], SystemInfo.FindFolderItem(items, "SISTEMA PDV"));
         Assert.Same(items[0], SystemInfo.FindFolderItem(items, "sistema"));

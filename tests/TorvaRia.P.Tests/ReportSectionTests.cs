@@ -40,13 +40,13 @@ public class ReportSectionTests
             string missing = Path.Combine(scratch.Folder, "ausente");
             object[] lines = FilterItems.Build(new List<FolderItem>
             {
-                new FolderItem { cw = "Sem pasta", cx = missing },
-                new FolderItem { cw = "Com pasta", cx = scratch.Folder },
-                new FolderItem { cw = "Vazia", cx = string.Empty },
+                new FolderItem { Descricao = "Sem pasta", Caminho = missing },
+                new FolderItem { Descricao = "Com pasta", Caminho = scratch.Folder },
+                new FolderItem { Descricao = "Vazia", Caminho = string.Empty },
             });
 
             Assert.Equal(new[] { SystemInfo.PadColumn("Sem pasta", missing, 40), SystemInfo.PadColumn("Vazia", string.Empty, 40) }, lines.Skip(2));
-            Assert.Equal("Não há instalações de sistema sem pasta.", FilterItems.Build(new List<FolderItem> { new FolderItem { cw = "Com pasta", cx = scratch.Folder } }).Last());
+            Assert.Equal("Não há instalações de sistema sem pasta.", FilterItems.Build(new List<FolderItem> { new FolderItem { Descricao = "Com pasta", Caminho = scratch.Folder } }).Last());
         }
     }
 
@@ -55,8 +55,8 @@ public class ReportSectionTests
     {
         ToolchainDetector.ListedEntries = new List<FolderItem>
         {
-            new FolderItem { cw = "Desconhecida", cx = "/opt/a", dc = EntryKind.Unknown },
-            new FolderItem { cw = "PowerSoft-3.0 Loja", cx = "/opt/b", dc = EntryKind.Version30 },
+            new FolderItem { Descricao = "Desconhecida", Caminho = "/opt/a", Tipo = EntryKind.Unknown },
+            new FolderItem { Descricao = "PowerSoft-3.0 Loja", Caminho = "/opt/b", Tipo = EntryKind.Version30 },
         };
         object[] lines = SystemDiagnostics.BuildUnclassifiedReport();
         ToolchainDetector.ListedEntries = null;

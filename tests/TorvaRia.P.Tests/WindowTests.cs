@@ -143,7 +143,7 @@ public class WindowTests
 
     private static List<FolderItem> Installations(params string[] names)
     {
-        return names.Select(n => new FolderItem { cw = n, cx = string.Empty, dc = EntryKind.Version30 }).ToList();
+        return names.Select(n => new FolderItem { Descricao = n, Caminho = string.Empty, Tipo = EntryKind.Version30 }).ToList();
     }
 
     [Fact]

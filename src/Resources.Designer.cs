@@ -10,14 +10,14 @@ using System;
 // with the /str option, or rebuild your VS project.
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
 [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-internal sealed class Resources2 {
+internal sealed class Resources {
     
     private static global::System.Resources.ResourceManager resourceMan;
     
     private static global::System.Globalization.CultureInfo resourceCulture;
     
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-    internal Resources2() {
+    internal Resources() {
     }
     
     /// <summary>
@@ -25,7 +25,7 @@ internal sealed class Resources2 {
     /// </summary>
     internal static global::System.Resources.ResourceManager GetResourceManager() {
         if (object.ReferenceEquals(resourceMan, null)) {
-            global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("TorvaRia.P.Resources", typeof(Resources2).Assembly);
+            global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("TorvaRia.P.Resources", typeof(Resources).Assembly);
             resourceMan = temp;
         }
         return resourceMan;
