@@ -273,9 +273,7 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
         SetStatus(StringResolver.Resolve(-1280047641));
         SystemDiagnostics.Initialize();
         logListBox.Items.Clear();
-        System.Windows.Forms.ListBox.ObjectCollection items = logListBox.Items;
-        object[] rows = ItemGenerator.Generate(true);
-        items.AddRange(rows);
+        logListBox.Items.AddRange(ItemGenerator.Generate(true));
         pendingRestore = false;
         SetControlsEnabled(true);
     }
@@ -674,18 +672,14 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
     {
         UpdateOutline(false);
         logListBox.Items.Clear();
-        System.Windows.Forms.ListBox.ObjectCollection items = logListBox.Items;
-        object[] rows = ComponentKeys.Apply(ToolchainDetector.ListedEntries);
-        items.AddRange(rows);
+        logListBox.Items.AddRange(ComponentKeys.Apply(ToolchainDetector.ListedEntries));
     }
 
     private void OnEnableClick(object sender, System.EventArgs e)
     {
         UpdateOutline(false);
         logListBox.Items.Clear();
-        System.Windows.Forms.ListBox.ObjectCollection items = logListBox.Items;
-        object[] rows = ComponentKeys.Apply(ToolchainDetector.ListedEntries, true);
-        items.AddRange(rows);
+        logListBox.Items.AddRange(ComponentKeys.Apply(ToolchainDetector.ListedEntries, true));
         pendingRestore = true;
     }
 
@@ -693,9 +687,7 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
     {
         UpdateOutline(false);
         logListBox.Items.Clear();
-        System.Windows.Forms.ListBox.ObjectCollection items = logListBox.Items;
-        object[] rows = ComponentKeys.Apply(ToolchainDetector.ListedEntries, false);
-        items.AddRange(rows);
+        logListBox.Items.AddRange(ComponentKeys.Apply(ToolchainDetector.ListedEntries, false));
         pendingRestore = false;
     }
 
@@ -710,74 +702,48 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
         SystemInfo.Counters[0] = 0;
         // Blocks are appended in this order, which becomes the order of the report, the outline
         // and the Word export.
-        System.Windows.Forms.ListBox.ObjectCollection generatedItems = logListBox.Items;
-        object[] rows = ItemGenerator.Generate(false);
-        generatedItems.AddRange(rows);
-        logListBox.Items.Add((object)new String('=', 128));
+        logListBox.Items.AddRange(ItemGenerator.Generate(false));
+        logListBox.Items.Add(new String('=', 128));
         // Each Refresh repaints the list between blocks, because the whole run stays on the UI
         // thread.
         logListBox.Refresh();
-        System.Windows.Forms.ListBox.ObjectCollection summaryItems = logListBox.Items;
-        rows = SummaryItems.Build();
-        summaryItems.AddRange(rows);
+        logListBox.Items.AddRange(SummaryItems.Build());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection groupItems = logListBox.Items;
-        rows = GroupItems.Build();
-        groupItems.AddRange(rows);
+        logListBox.Items.AddRange(GroupItems.Build());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection extraItems = logListBox.Items;
-        rows = ExtraItems.Build();
-        extraItems.AddRange(rows);
+        logListBox.Items.AddRange(ExtraItems.Build());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection officeItems = logListBox.Items;
-        rows = OfficeRegistryReporter.BuildOfficeReport();
-        officeItems.AddRange(rows);
+        logListBox.Items.AddRange(OfficeRegistryReporter.BuildOfficeReport());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection toolchainItems = logListBox.Items;
-        rows = ToolchainDetector.BuildReport();
-        toolchainItems.AddRange(rows);
+        logListBox.Items.AddRange(ToolchainDetector.BuildReport());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection diagnosticsItems = logListBox.Items;
-        rows = SystemDiagnostics.BuildReport();
-        diagnosticsItems.AddRange(rows);
+        logListBox.Items.AddRange(SystemDiagnostics.BuildReport());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection systemItems = logListBox.Items;
-        rows = OfficeRegistryReporter.BuildSystemReport();
-        systemItems.AddRange(rows);
+        logListBox.Items.AddRange(OfficeRegistryReporter.BuildSystemReport());
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection entryItems = logListBox.Items;
-        rows = ToolchainDetector.ReportEntries(ToolchainDetector.ListedEntries);
-        entryItems.AddRange(rows);
+        logListBox.Items.AddRange(ToolchainDetector.ReportEntries(ToolchainDetector.ListedEntries));
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection linkItems = logListBox.Items;
-        rows = LinkAuditReport.BuildLinkReport(ToolchainDetector.ListedEntries);
-        linkItems.AddRange(rows);
+        logListBox.Items.AddRange(LinkAuditReport.BuildLinkReport(ToolchainDetector.ListedEntries));
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection versionItems = logListBox.Items;
-        rows = VersionCheckReport.Diagnostics_P_Dados(ToolchainDetector.ListedEntries);
-        versionItems.AddRange(rows);
+        logListBox.Items.AddRange(VersionCheckReport.Diagnostics_P_Dados(ToolchainDetector.ListedEntries));
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection filterItems = logListBox.Items;
-        rows = FilterItems.Build(ToolchainDetector.ScannedEntries);
-        filterItems.AddRange(rows);
+        logListBox.Items.AddRange(FilterItems.Build(ToolchainDetector.ScannedEntries));
         logListBox.Refresh();
 
-        System.Windows.Forms.ListBox.ObjectCollection unclassifiedItems = logListBox.Items;
-        rows = SystemDiagnostics.BuildUnclassifiedReport();
-        unclassifiedItems.AddRange(rows);
+        logListBox.Items.AddRange(SystemDiagnostics.BuildUnclassifiedReport());
 
-        logListBox.Items.Add((object)new String('=', 128));
-        logListBox.Items.Add((object)(StringResolver.Resolve(-1280048636) + System.DateTime.Now.ToString(StringResolver.Resolve(-1280048631))));
+        logListBox.Items.Add(new String('=', 128));
+        logListBox.Items.Add(StringResolver.Resolve(-1280048636) + System.DateTime.Now.ToString(StringResolver.Resolve(-1280048631)));
         logListBox.Refresh();
         SetProgress(100);
 
@@ -813,9 +779,9 @@ public sealed class OutlineExportForm : System.Windows.Forms.Form
 
         string[] lines = System.IO.File.ReadAllLines(logFilePath);
         logListBox.Items.Clear();
-        for (int i = 0; i < System.Linq.Enumerable.Count(lines); i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            logListBox.Items.Add((object)lines[i]);
+            logListBox.Items.Add(lines[i]);
         }
 
         // Rebuilds the tree from the loaded lines so node indices match them.
