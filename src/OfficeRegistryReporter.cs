@@ -143,7 +143,7 @@ internal sealed class OfficeRegistryReporter
 		List<string> list = new List<string>();
 		SystemInfo.AddHeading(list, 1, "Información de Microsoft Office");
 		SystemInfo.AddHeading(list, 2, "Versiones de Microsoft Office");
-		if (SystemDiagnostics.FirstGroupEntries.Count == 0)
+		if (SystemDiagnostics.OfficeProducts.Count == 0)
 		{
 			list.Add("No hay productos");
 		}
@@ -151,9 +151,9 @@ internal sealed class OfficeRegistryReporter
 		{
 			list.Add("Versiones instaladas");
 			list.Add(string.Empty);
-			for (int i = 0; i < SystemDiagnostics.FirstGroupEntries.Count; i++)
+			for (int i = 0; i < SystemDiagnostics.OfficeProducts.Count; i++)
 			{
-				list.Add(SystemDiagnostics.FirstGroupEntries.Values[i]);
+				list.Add(SystemDiagnostics.OfficeProducts.Values[i]);
 			}
 		}
 		SystemInfo.AddHeading(list, 2, "Ejecutables de Microsoft Office");
@@ -240,15 +240,15 @@ internal sealed class OfficeRegistryReporter
 		List<string> list = new List<string>();
 		SystemInfo.AddHeading(list, 1, "Internet Connection Settings (IE)");
 		SystemInfo.AddHeading(list, 2, "Versiones instaladas de Internet Explorer");
-		ReportHostWindow(list);
+		ReportInternetExplorer(list);
 		CheckClassRegistration("Internet_Connection_Settings_1", "Internet Settings", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_1", "Internet Settings", list);
 		SystemInfo.AddHeading(list, 2, "Versión y elementos de Windows Sockets (WinSock)");
-		ReportFolder(list);
+		ReportWinSock(list);
 		CheckClassRegistration("Internet_Connection_Settings_2", "WinSock", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_2", "WinSock", list);
 		SystemInfo.AddHeading(list, 2, "Versiones instaladas Microsoft update client");
-		ReportWorkbookAddins(list);
+		ReportUpdateClient(list);
 		CheckClassRegistration("Internet_Connection_Settings_3", "Microsoft update client", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_3", "Microsoft update client", list);
 		string text = GetStoredDefaultValue();
@@ -268,7 +268,7 @@ internal sealed class OfficeRegistryReporter
 		return result;
 	}
 
-	private static void ReportHostWindow(List<string> lines)
+	private static void ReportInternetExplorer(List<string> lines)
 	{
 		SystemInfo.AddHeading(lines, 3, "Versiones actuales instaladas de Internet Explorer");
 		try
@@ -296,13 +296,13 @@ internal sealed class OfficeRegistryReporter
 		}
 	}
 
-	private static void ReportFolder(List<string> lines)
+	private static void ReportWinSock(List<string> lines)
 	{
 		SystemInfo.AddHeading(lines, 3, "Versiones actuales instaladas del API WinSock");
 		try
 		{
 			lines.Add("Versiones actuales instaladas del API Windows Sockets (WinSock) y elementos básicos del SO");
-			// Same creation pattern as in ReportHostWindow: an unregistered class fails here and
+			// Same creation pattern as in ReportInternetExplorer: an unregistered class fails here and
 			// is reported by the COMException branch.
 			IComFolder folder = (IComFolder)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("AC597600-74F1-11D0-A712-00A0C91515C9")));
 			lines.Add("Versión: " + folder.Path);
@@ -323,7 +323,7 @@ internal sealed class OfficeRegistryReporter
 		}
 	}
 
-	private static void ReportWorkbookAddins(List<string> lines)
+	private static void ReportUpdateClient(List<string> lines)
 	{
 		SystemInfo.AddHeading(lines, 3, "Versiones instaladas Microsoft update client");
 		try
@@ -535,7 +535,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (classKey != null)
 				{
-					((IDisposable)classKey).Dispose();
+					classKey.Dispose();
 				}
 			}
 			// progId is non-null here, because the block above throws unless the ProgID subkey
@@ -567,7 +567,7 @@ internal sealed class OfficeRegistryReporter
 				{
 					if (progIdClsidKey != null)
 					{
-						((IDisposable)progIdClsidKey).Dispose();
+						progIdClsidKey.Dispose();
 					}
 				}
 			}
@@ -575,7 +575,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (progIdKeyValue != null)
 				{
-					((IDisposable)progIdKeyValue).Dispose();
+					progIdKeyValue.Dispose();
 				}
 			}
 			lines.Add(string.Empty);
@@ -596,7 +596,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (registryKey != null)
 				{
-					((IDisposable)registryKey).Dispose();
+					registryKey.Dispose();
 				}
 			}
 			lines.Add("Extracción del nombre de la clase a partir del ProgID en " + primaryView + ":");
@@ -637,7 +637,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (entryRegKey != null)
 				{
-					((IDisposable)entryRegKey).Dispose();
+					entryRegKey.Dispose();
 				}
 			}
 			lines.Add("Extracción del identificador de clase " + primaryView + ":");
@@ -657,7 +657,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (linkedClassKey != null)
 				{
-					((IDisposable)linkedClassKey).Dispose();
+					linkedClassKey.Dispose();
 				}
 			}
 			lines.Add("Extracción de la ruta de instalación " + primaryView + ":");
@@ -718,7 +718,7 @@ internal sealed class OfficeRegistryReporter
 			{
 				if (linkedRegKey != null)
 				{
-					((IDisposable)linkedRegKey).Dispose();
+					linkedRegKey.Dispose();
 				}
 			}
 			lines.Add(string.Empty);
@@ -754,7 +754,7 @@ internal sealed class OfficeRegistryReporter
 				{
 					if (crossClassKey != null)
 					{
-						((IDisposable)crossClassKey).Dispose();
+						crossClassKey.Dispose();
 					}
 				}
 				lines.Add("Extracción del nombre de la clase a partir del ProgID en " + secondaryView + ":");
@@ -800,7 +800,7 @@ internal sealed class OfficeRegistryReporter
 				{
 					if (crossEntryKey != null)
 					{
-						((IDisposable)crossEntryKey).Dispose();
+						crossEntryKey.Dispose();
 					}
 				}
 				// The later cross-view steps run only for the values that were actually found.
@@ -826,7 +826,7 @@ internal sealed class OfficeRegistryReporter
 					{
 						if (crossLinkedClassKey != null)
 						{
-							((IDisposable)crossLinkedClassKey).Dispose();
+							crossLinkedClassKey.Dispose();
 						}
 					}
 				}
@@ -873,7 +873,7 @@ internal sealed class OfficeRegistryReporter
 					{
 						if (crossLinkedRegKey != null)
 						{
-							((IDisposable)crossLinkedRegKey).Dispose();
+							crossLinkedRegKey.Dispose();
 						}
 					}
 				}

@@ -7,17 +7,17 @@ internal static class SystemDiagnostics
     /// <summary>
     /// The installed Microsoft Office products, keyed by name.
     /// </summary>
-    public static SortedList<string, string> FirstGroupEntries = new SortedList<string, string>();
+    public static SortedList<string, string> OfficeProducts = new SortedList<string, string>();
 
     /// <summary>
-    /// Fills FirstGroupEntries from the Uninstall keys of both registry views.
+    /// Fills OfficeProducts from the Uninstall keys of both registry views.
     /// </summary>
     public static void Initialize()
     {
-        FirstGroupEntries.Clear();
-        foreach (bool final in new[] { true, false })
+        OfficeProducts.Clear();
+        foreach (bool registry64 in new[] { true, false })
         {
-            using (RegistryKey chave = SystemInfo.OpenRegistryKey(RegistryHive.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", final))
+            using (RegistryKey chave = SystemInfo.OpenRegistryKey(RegistryHive.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", registry64))
             {
                 if (chave == null)
                 {
@@ -30,7 +30,7 @@ internal static class SystemDiagnostics
                         string nome = subChave?.GetValue("DisplayName") as string;
                         if (nome != null && nome.StartsWith("Microsoft Office"))
                         {
-                            FirstGroupEntries[nome] = SystemInfo.PadColumn(nome, subChave.GetValue("DisplayVersion") as string, 60);
+                            OfficeProducts[nome] = SystemInfo.PadColumn(nome, subChave.GetValue("DisplayVersion") as string, 60);
                         }
                     }
                 }

@@ -154,21 +154,21 @@ static class SystemInfo
     }
 
     /// <summary>
-    /// qa holds property names and qb holds the column titles. Fresh arrays are built on every call
-    /// because BuildTable overwrites both.
+    /// Fresh arrays of property names and column titles are built on every call because BuildTable
+    /// overwrites both.
     /// </summary>
     public static string[] GetOsTable()
     {
-        string[] qa = { StringResolver.Get(-1280027517), StringResolver.Get(-1280027502), StringResolver.Get(-1280039030), StringResolver.Get(-1280027796), StringResolver.Get(-1280027838), StringResolver.Get(-1280027821) };
-        string[] qb = { StringResolver.Get(-1280027865), StringResolver.Get(-1280027864), StringResolver.Get(-1280030279), StringResolver.Get(-1280027842), StringResolver.Get(-1280027901), StringResolver.Get(-1280027895) };
-        return BuildTable(qa, qb, StringResolver.Get(-1280027879));
+        string[] properties = { StringResolver.Get(-1280027517), StringResolver.Get(-1280027502), StringResolver.Get(-1280039030), StringResolver.Get(-1280027796), StringResolver.Get(-1280027838), StringResolver.Get(-1280027821) };
+        string[] titles = { StringResolver.Get(-1280027865), StringResolver.Get(-1280027864), StringResolver.Get(-1280030279), StringResolver.Get(-1280027842), StringResolver.Get(-1280027901), StringResolver.Get(-1280027895) };
+        return BuildTable(properties, titles, StringResolver.Get(-1280027879));
     }
 
     public static string[] GetHardwareTable()
     {
-        string[] qa = { StringResolver.Get(-1280027517), StringResolver.Get(-1280027739), StringResolver.Get(-1280027723), StringResolver.Get(-1280027776), StringResolver.Get(-1280027759), StringResolver.Get(-1280028060) };
-        string[] qb = { StringResolver.Get(-1280027865), StringResolver.Get(-1280039300), StringResolver.Get(-1280028044), StringResolver.Get(-1280028094), StringResolver.Get(-1280028076), StringResolver.Get(-1280028124) };
-        return BuildTable(qa, qb, StringResolver.Get(-1280028120));
+        string[] properties = { StringResolver.Get(-1280027517), StringResolver.Get(-1280027739), StringResolver.Get(-1280027723), StringResolver.Get(-1280027776), StringResolver.Get(-1280027759), StringResolver.Get(-1280028060) };
+        string[] titles = { StringResolver.Get(-1280027865), StringResolver.Get(-1280039300), StringResolver.Get(-1280028044), StringResolver.Get(-1280028094), StringResolver.Get(-1280028076), StringResolver.Get(-1280028124) };
+        return BuildTable(properties, titles, StringResolver.Get(-1280028120));
     }
 
     /// <summary>
@@ -176,21 +176,21 @@ static class SystemInfo
     /// </summary>
     public static string[] GetNetworkTable()
     {
-        string[] qa = { StringResolver.Get(-1280039030), StringResolver.Get(-1280028142), StringResolver.Get(-1280027933), StringResolver.Get(-1280027918) };
-        string[] qb = { StringResolver.Get(-1280027965), StringResolver.Get(-1280027938), StringResolver.Get(-1280027987), StringResolver.Get(-1280027976) };
-        return BuildList(qa, qb, StringResolver.Get(-1280028009));
+        string[] properties = { StringResolver.Get(-1280039030), StringResolver.Get(-1280028142), StringResolver.Get(-1280027933), StringResolver.Get(-1280027918) };
+        string[] titles = { StringResolver.Get(-1280027965), StringResolver.Get(-1280027938), StringResolver.Get(-1280027987), StringResolver.Get(-1280027976) };
+        return BuildList(properties, titles, StringResolver.Get(-1280028009));
     }
 
     /// <summary>
-    /// Despite their names, headers are property names and lengths are column titles. Returns the
+    /// properties are the WMI property names and titles the column titles. Returns the
     /// title row, a dash row and one row per instance. Both input arrays are overwritten.
     /// </summary>
-    private static string[] BuildTable(string[] headers, string[] lengths, string queryKeys)
+    private static string[] BuildTable(string[] properties, string[] titles, string queryKeys)
     {
-        int c = headers.Length;
+        int c = properties.Length;
         int[] maxlength = new int[c];
         for (int i = 0; i < c; i++)
-            maxlength[i] = lengths[i].Length;
+            maxlength[i] = titles[i].Length;
 
         List<List<string>> data = new List<List<string>>();
         ManagementScope ms = new ManagementScope(ManagementPath.DefaultPath);
@@ -201,7 +201,7 @@ static class SystemInfo
             List<string> list = new List<string>();
             for (int i = 0; i < c; i++)
             {
-                string key = headers[i];
+                string key = properties[i];
                 string value = string.Empty;
                 try
                 {
@@ -210,8 +210,8 @@ static class SystemInfo
                 }
                 catch (Exception) { }
 
-                string header = headers[i];
-                if (header == StringResolver.Get(-1280027796))
+                string property = properties[i];
+                if (property == StringResolver.Get(-1280027796))
                 {
                     if (value == StringResolver.Get(-1280028289))
                         value = StringResolver.Get(-1280028345);
@@ -220,7 +220,7 @@ static class SystemInfo
                     if (value == StringResolver.Get(-1280028371))
                         value = StringResolver.Get(-1280028363);
                 }
-                else if (header == StringResolver.Get(-1280027821))
+                else if (property == StringResolver.Get(-1280027821))
                 {
                     // Decimal scaling: each step above 1000 divides by 1000 and moves to the next
                     // suffix, up to three steps. 250,000,000,000 becomes 250 with the third
@@ -251,7 +251,7 @@ static class SystemInfo
                     else
                         value = StringResolver.Get(-1280035802);
                 }
-                else if (header == StringResolver.Get(-1280027759) || header == StringResolver.Get(-1280028060))
+                else if (property == StringResolver.Get(-1280027759) || property == StringResolver.Get(-1280028060))
                 {
                     // Binary scaling in steps of 1024, so 8,589,934,592 becomes 8,388,608, then
                     // 8,192, then 8 with the third suffix.
@@ -300,18 +300,18 @@ static class SystemInfo
             }
         }
 
-        for (int i = 0; i < headers.Length; i++)
+        for (int i = 0; i < properties.Length; i++)
         {
-            string h = lengths[i];
-            lengths[i] += new string(' ', 1 + maxlength[i] - h.Length);
+            string h = titles[i];
+            titles[i] += new string(' ', 1 + maxlength[i] - h.Length);
             // The property names are no longer needed, so the array is reused for the dash
             // underline row.
-            headers[i] = new string('-', maxlength[i]) + StringResolver.Get(-1280047872);
+            properties[i] = new string('-', maxlength[i]) + StringResolver.Get(-1280047872);
         }
 
         string[] output = new string[data.Count + 2];
-        output[0] = string.Join(string.Empty, lengths);
-        output[1] = string.Join(string.Empty, headers);
+        output[0] = string.Join(string.Empty, titles);
+        output[1] = string.Join(string.Empty, properties);
         for (int i = 0; i < data.Count; i++)
             output[i + 2] = string.Join(string.Empty, data[i]);
 
@@ -337,7 +337,7 @@ static class SystemInfo
     /// and the block ends with a blank line. Blocks are ordered by the first property.
     /// SortedList.Add throws if two instances share that value.
     /// </summary>
-    private static string[] BuildList(string[] headers, string[] lengths, string queryKeys)
+    private static string[] BuildList(string[] properties, string[] titles, string queryKeys)
     {
         int c = 0;
         SortedList<string, string> data = new SortedList<string, string>();
@@ -345,14 +345,14 @@ static class SystemInfo
         ObjectQuery oq = new ObjectQuery(queryKeys);
         ManagementObjectSearcher ser = new ManagementObjectSearcher(ms, oq);
         ManagementObjectCollection moc = ser.Get();
-        c = headers.Length;
+        c = properties.Length;
         foreach (ManagementObject mo in moc)
         {
-            string rowsort = GetProperty(mo, headers[0]);
+            string rowsort = GetProperty(mo, properties[0]);
             string rowresult = string.Empty;
             for (int i = 1; i < c; i++)
             {
-                string propvalue = GetProperty(mo, headers[i]);
+                string propvalue = GetProperty(mo, properties[i]);
                 // Values are joined here and split again below. Both steps must use the same
                 // character, and a value containing it shifts the later fields.
                 rowresult += propvalue + StringResolver.Get(-1280028250);
@@ -365,9 +365,9 @@ static class SystemInfo
         {
             string rowkey = data.Keys[j];
             string[] rowvalues = data.Values[j].Split('|');
-            result.Add(lengths[0] + rowkey);
+            result.Add(titles[0] + rowkey);
             for (int i = 1; i < c; i++)
-                result.Add(lengths[i] + rowvalues[i - 1]);
+                result.Add(titles[i] + rowvalues[i - 1]);
             result.Add(string.Empty);
         }
         return result.ToArray();
@@ -513,15 +513,15 @@ static class SystemInfo
     }
 
     /// <summary>
-    /// Returns null when the key or value is missing or reading fails. final selects the 64-bit
+    /// Returns null when the key or value is missing or reading fails. registry64 selects the 64-bit
     /// registry view, otherwise the 32-bit view.
     /// </summary>
-    public static string ReadRegistryValue(RegistryHive root, string path, string key, bool final)
+    public static string ReadRegistryValue(RegistryHive root, string path, string key, bool registry64)
     {
         string result = null;
         try
         {
-            using (RegistryKey hKLM = OpenRegistryKey(root, path, final))
+            using (RegistryKey hKLM = OpenRegistryKey(root, path, registry64))
             {
                 if (hKLM != null)
                 {
@@ -542,10 +542,10 @@ static class SystemInfo
     /// Opens the key read-only. The caller owns and disposes the returned key, which is null on any
     /// failure.
     /// </summary>
-    public static RegistryKey OpenRegistryKey(RegistryHive root, string path, bool final)
+    public static RegistryKey OpenRegistryKey(RegistryHive root, string path, bool registry64)
     {
         RegistryKey hKLM = null;
-        RegistryView view = final ? RegistryView.Registry64 : RegistryView.Registry32;
+        RegistryView view = registry64 ? RegistryView.Registry64 : RegistryView.Registry32;
         try
         {
             RegistryKey localKey = RegistryKey.OpenBaseKey(root, view);
