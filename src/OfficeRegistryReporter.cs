@@ -58,8 +58,8 @@ internal sealed class OfficeRegistryReporter
 		{
 			// GetItem takes the index as a by-ref object, so each int is boxed before the call.
 			object index = i;
-			string text = items.GetItem(ref index).ModuleName.ToString();
-			lines.Add($"Agent {i}: ModuleName={text},");
+			string moduleName = items.GetItem(ref index).ModuleName.ToString();
+			lines.Add($"Agent {i}: ModuleName={moduleName},");
 		}
 	}
 
@@ -72,13 +72,13 @@ internal sealed class OfficeRegistryReporter
 	public static int GetInstalledOfficeVersion(MSOfficeApp app)
 	{
 		int result = 0;
-		string text = Enum.GetName(typeof(MSOfficeApp), app) + ".EXE";
-		RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + text + "\\", false);
+		string exeName = Enum.GetName(typeof(MSOfficeApp), app) + ".EXE";
+		RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + exeName + "\\", false);
 		if (registryKey != null)
 		{
 			// Replace is case-sensitive, so the name is removed only when it matches the enum
 			// spelling exactly.
-			int.TryParse(Convert.ToString(registryKey.GetValue(string.Empty, null)).Replace(text, string.Empty).Replace("\\", string.Empty), out result);
+			int.TryParse(Convert.ToString(registryKey.GetValue(string.Empty, null)).Replace(exeName, string.Empty).Replace("\\", string.Empty), out result);
 			registryKey.Close();
 		}
 		return result;
@@ -90,44 +90,44 @@ internal sealed class OfficeRegistryReporter
 	/// </summary>
 	public static string GetOfficeInstallPath(MSOfficeApp app)
 	{
-		string text = null;
-		string text2 = null;
+		string path = null;
+		string exeName = null;
 		switch (app)
 		{
 		case MSOfficeApp.Word:
-			text2 = "winword.exe";
+			exeName = "winword.exe";
 			break;
 		case MSOfficeApp.Excel:
-			text2 = "excel.exe";
+			exeName = "excel.exe";
 			break;
 		case MSOfficeApp.PowerPoint:
-			text2 = "powerpnt.exe";
+			exeName = "powerpnt.exe";
 			break;
 		case MSOfficeApp.Outlook:
-			text2 = "OUTLOOK.EXE";
+			exeName = "OUTLOOK.EXE";
 			break;
 		case MSOfficeApp.Access:
-			text2 = "MSACCESS.EXE";
+			exeName = "MSACCESS.EXE";
 			break;
 		}
-		text2 = text2.ToUpper();
+		exeName = exeName.ToUpper();
 		for (int i = 1; i <= 2; i++)
 		{
 			// Once the machine-wide entry has given a path, the per-user pass is skipped.
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(path))
 			{
 				continue;
 			}
 			RegistryKey registryKey = ((i == 1) ? Registry.LocalMachine : Registry.CurrentUser);
 			try
 			{
-				registryKey = registryKey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + text2, false);
+				registryKey = registryKey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\App Paths\" + exeName, false);
 				if (registryKey != null)
 				{
 					// The default value is the executable's full path, e.g. "C:\Office\WINWORD.EXE".
 					// A missing default value throws and is swallowed by the empty catch, leaving
 					// the result null for that hive.
-					text = registryKey.GetValue("").ToString();
+					path = registryKey.GetValue("").ToString();
 					registryKey.Close();
 				}
 			}
@@ -135,7 +135,7 @@ internal sealed class OfficeRegistryReporter
 			{
 			}
 		}
-		return text;
+		return path;
 	}
 
 	public static string[] BuildOfficeReport()
@@ -159,27 +159,27 @@ internal sealed class OfficeRegistryReporter
 		SystemInfo.AddHeading(list, 2, "Ejecutables de Microsoft Office");
 		// Enum names are parsed back into values so the same name serves as heading, ProgID prefix
 		// and lookup key.
-		foreach (string text in Enum.GetNames(typeof(MSOfficeApp)))
+		foreach (string appName in Enum.GetNames(typeof(MSOfficeApp)))
 		{
-			list.Add(SystemInfo.SubsectionTag + "Información del ejecutable de " + text);
-			string text2 = text + ".EXE";
-			string text3 = GetOfficeInstallPath((MSOfficeApp)Enum.Parse(typeof(MSOfficeApp), text));
+			list.Add(SystemInfo.SubsectionTag + "Información del ejecutable de " + appName);
+			string progId = appName + ".EXE";
+			string exePath = GetOfficeInstallPath((MSOfficeApp)Enum.Parse(typeof(MSOfficeApp), appName));
 			// A missing registry path ends this app's block with a blank separator line. The
 			// version and ProgID checks run only when the file exists.
-			if (string.IsNullOrEmpty(text3))
+			if (string.IsNullOrEmpty(exePath))
 			{
 				list.Add("Error: no se encontró la ruta del ejecutable en el registro del sistema");
 				list.Add(string.Empty);
 				continue;
 			}
-			if (File.Exists(text3))
+			if (File.Exists(exePath))
 			{
-				FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(text3);
-				int num = GetInstalledOfficeVersion((MSOfficeApp)Enum.Parse(typeof(MSOfficeApp), text));
+				FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(exePath);
+				int version = GetInstalledOfficeVersion((MSOfficeApp)Enum.Parse(typeof(MSOfficeApp), appName));
 				string str = "Microsoft Office ";
 				// Major versions map to release names. 13, 0 (no version read) and any other
 				// unlisted value are reported as unknown.
-				switch (num)
+				switch (version)
 				{
 				case 16:
 					str += "2016/2019/365";
@@ -212,16 +212,16 @@ internal sealed class OfficeRegistryReporter
 					str += "(desconocida)";
 					break;
 				}
-				list.Add("Versión de Office: " + num.ToString() + " [" + str + "]");
-				list.Add("Ruta de instalación: " + text3);
+				list.Add("Versión de Office: " + version.ToString() + " [" + str + "]");
+				list.Add("Ruta de instalación: " + exePath);
 				list.Add("Versión de archivo: " + versionInfo.FileVersion);
 				// The ProgID looked up is "<App>.EXE". The argument is evaluated before Add, so on
 				// failure the error line comes first and this line shows an empty value.
-				list.Add("Número de revisión: " + GetClassGuidFromProgId(list, text2));
+				list.Add("Número de revisión: " + GetClassGuidFromProgId(list, progId));
 			}
 			else
 			{
-				list.Add("Error: " + text3 + " no encontrado (posiblemente mal instalado)");
+				list.Add("Error: " + exePath + " no encontrado (posiblemente mal instalado)");
 			}
 			list.Add(string.Empty);
 		}
@@ -251,16 +251,16 @@ internal sealed class OfficeRegistryReporter
 		ReportUpdateClient(list);
 		CheckClassRegistration("Internet_Connection_Settings_3", "Microsoft update client", "ProxyEnable", "AutoConfigURL", "AutoDetect", list);
 		CheckExtensions("Internet_Connection_Settings_3", "Microsoft update client", list);
-		string text = GetStoredDefaultValue();
+		string connectionType = GetStoredDefaultValue();
 		// Only the literal "Unknown", in any case, gives the failure line. An empty result goes to
 		// the else branch and prints an empty connection type.
-		if (string.Compare(text, "Unknown", ignoreCase: true) == 0)
+		if (string.Compare(connectionType, "Unknown", ignoreCase: true) == 0)
 		{
 			list.Add("Windows Update no funciona correctamente, no puede acceder a internet");
 		}
 		else
 		{
-			list.Add("El tipo de conexión de Windows Update es: " + text + ".");
+			list.Add("El tipo de conexión de Windows Update es: " + connectionType + ".");
 		}
 		list.Add(string.Empty);
 		string[] result = list.ToArray();
@@ -330,49 +330,49 @@ internal sealed class OfficeRegistryReporter
 		{
 			lines.Add("Versiones actuales instaladas de Microsoft update client");
 			ComAppHandle app = (ComAppHandle)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("CD1B618B-64A5-11d0-83CF-00AA006BC386")));
-			string text = app.Comment;
+			string revision = app.Comment;
 			// An empty comment is reported as "(unknown)" rather than as an empty revision number.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(revision))
 			{
-				text = "(unknown)";
+				revision = "(unknown)";
 			}
 			lines.Add("Versión: " + ((IComWorkbook)app).Location);
-			lines.Add("Número de revisión: " + text);
+			lines.Add("Número de revisión: " + revision);
 			AppendValueEntries(lines, ((IComWorkbook)app).Sheets);
 			((IComCommandHost)((IComWorkbook)app).FindItem("Addins")).ExecuteCommand(string.Empty, string.Empty, false, Missing.Value);
 			IComPageSetup toolbars = ((IComCommandHost)((IComWorkbook)app).Workbook).Toolbars;
 			// Controls are numbered from 1 in enumeration order, and each is preceded by a blank
 			// line.
-			int num = 0;
+			int control = 0;
 			foreach (ListItem item in toolbars)
 			{
 				lines.Add(string.Empty);
-				num++;
-				lines.Add("Control " + num);
+				control++;
+				lines.Add("Control " + control);
 				lines.Add("Nombre: " + ((IComDocumentProperties)item).Caption);
 				lines.Add("ID de la clase: " + item.Subject);
 				lines.Add("Ruta: " + item.Keywords);
-				string item2 = "Tipo: ";
+				string type = "Tipo: ";
 				// Owner values other than the four listed are reported as unknown.
 				switch (((IComDocumentProperties)item).Owner)
 				{
 				case IComPropertySet.BinaryAddin:
-					item2 += "Complemento binario (un ActiveX)";
+					type += "Complemento binario (un ActiveX)";
 					break;
 				case IComPropertySet.HtmlDocument:
-					item2 += "Documento HTML";
+					type += "Documento HTML";
 					break;
 				case IComPropertySet.DataExchange:
-					item2 += "Intercambio dinámico de datos";
+					type += "Intercambio dinámico de datos";
 					break;
 				case IComPropertySet.ObjectEmbedding:
-					item2 += "Incrustación de objetos";
+					type += "Incrustación de objetos";
 					break;
 				default:
-					item2 += "(Desconocido)";
+					type += "(Desconocido)";
 					break;
 				}
-				lines.Add(item2);
+				lines.Add(type);
 			}
 			app = null;
 			lines.Add("Nota: actualmente solo se recuperan los Addins de Microsoft update, si existieran también Addins de Microsoft Update Offline estos no aparecerán en el Jetcheck");
@@ -394,28 +394,28 @@ internal sealed class OfficeRegistryReporter
 	/// </summary>
 	private static string GetStoredDefaultValue()
 	{
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string userValue = string.Empty;
+		string machineValue = string.Empty;
 		try
 		{
 			RegistryKey registryKey = Registry.CurrentUser;
 			RegistryKey registryKey2 = registryKey.OpenSubKey("Software\\Microsoft\\Internet Explorer\\", writable: false);
 			// A missing key makes OpenSubKey return null, and the GetValue call then throws; a
-			// non-string value fails the cast. Both land in the empty catch and leave text empty.
-			text = (string)registryKey2.GetValue(string.Empty);
+			// non-string value fails the cast. Both land in the empty catch and leave userValue empty.
+			userValue = (string)registryKey2.GetValue(string.Empty);
 			registryKey2.Close();
 			registryKey.Close();
 		}
 		catch
 		{
 		}
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(userValue))
 		{
 			try
 			{
 				RegistryKey registryKey3 = Registry.LocalMachine;
 				RegistryKey registryKey4 = registryKey3.OpenSubKey("Software\\Microsoft\\Internet Explorer\\", writable: false);
-				text2 = (string)registryKey4.GetValue(string.Empty);
+				machineValue = (string)registryKey4.GetValue(string.Empty);
 				registryKey4.Close();
 				registryKey3.Close();
 			}
@@ -423,9 +423,9 @@ internal sealed class OfficeRegistryReporter
 			{
 			}
 		}
-		// The copy runs only when HKCU had nothing and HKLM had a value. If the write fails, text
+		// The copy runs only when HKCU had nothing and HKLM had a value. If the write fails, userValue
 		// stays empty, so the caller sees an empty string.
-		if (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+		if (string.IsNullOrEmpty(userValue) && !string.IsNullOrEmpty(machineValue))
 		{
 			try
 			{
@@ -442,20 +442,20 @@ internal sealed class OfficeRegistryReporter
 				{
 					registryKey6 = registryKey5.CreateSubKey("Software\\Microsoft\\Internet Explorer");
 				}
-				registryKey6.SetValue(string.Empty, text2);
+				registryKey6.SetValue(string.Empty, machineValue);
 				registryKey6.Close();
 				registryKey5.Close();
-				text = text2;
+				userValue = machineValue;
 			}
 			catch (Exception)
 			{
 			}
 		}
-		if (string.IsNullOrEmpty(text))
+		if (string.IsNullOrEmpty(userValue))
 		{
 			return string.Empty;
 		}
-		return text;
+		return userValue;
 	}
 
 	/// <summary>
@@ -860,10 +860,10 @@ internal sealed class OfficeRegistryReporter
 							}
 							SystemInfo.ScanRegistryKey(crossLinkedRegKey, 1, lines, true, defaultEntry, string.Empty);
 							// This is the same server kind that must be empty in the primary part.
-							string text7 = (sameBit ? "InprocServer32" : "LocalServer32");
-							if (!string.IsNullOrEmpty(SystemInfo.ScanRegistryKey(crossLinkedRegKey, 1, lines, false, text7, string.Empty)))
+							string serverKey = (sameBit ? "InprocServer32" : "LocalServer32");
+							if (!string.IsNullOrEmpty(SystemInfo.ScanRegistryKey(crossLinkedRegKey, 1, lines, false, serverKey, string.Empty)))
 							{
-								lines.Add("Aviso: " + text7 + " no debe tener un valor.");
+								lines.Add("Aviso: " + serverKey + " no debe tener un valor.");
 								lines.Add("Si dispusiera de un valor activo podrían producirse errores en la aplicación que lo utilice.");
 							}
 							crossLinkedRegKey.Close();
@@ -902,16 +902,16 @@ internal sealed class OfficeRegistryReporter
 		{
 			return key.Name;
 		}
-		string text = key.Name;
-		int num = text.IndexOf('\\');
+		string name = key.Name;
+		int separator = name.IndexOf('\\');
 		// A name with no backslash after its first character, such as a bare hive root, is
 		// returned unchanged.
-		if (num <= 0)
+		if (separator <= 0)
 		{
 			return key.Name;
 		}
-		text = text.Substring(0, num) + "\\Wow6432Node\\" + text.Substring(num + 1);
-		return text;
+		name = name.Substring(0, separator) + "\\Wow6432Node\\" + name.Substring(separator + 1);
+		return name;
 	}
 
 	/// <summary>
@@ -926,45 +926,44 @@ internal sealed class OfficeRegistryReporter
 		crossBit = false;
 		RegistryKey registryKey = null;
 		bool result = false;
-		registryKey = null;
-		string text = classId + "\\Insertable";
+		string insertableKey = classId + "\\Insertable";
 		lines.Add("ClassID bit check");
 		try
 		{
 			if (Environment.Is64BitOperatingSystem)
 			{
-				string item = "Serie 2 (cross) " + text;
-				registryKey = SystemInfo.OpenRegistryKey(RegistryHive.ClassesRoot, text, false);
-				item += ((registryKey != null) ? " encontrada." : " no encontrada.");
-				lines.Add(item);
+				string line = "Serie 2 (cross) " + insertableKey;
+				registryKey = SystemInfo.OpenRegistryKey(RegistryHive.ClassesRoot, insertableKey, false);
+				line += ((registryKey != null) ? " encontrada." : " no encontrada.");
+				lines.Add(line);
 				crossBit = registryKey != null;
 			}
 			if (registryKey == null)
 			{
-				string item2 = "Serie 1 (mismo bit) " + text;
-				registryKey = SystemInfo.OpenRegistryKey(RegistryHive.ClassesRoot, text, true);
-				item2 += ((registryKey != null) ? " encontrada." : " no encontrada.");
-				lines.Add(item2);
+				string line = "Serie 1 (mismo bit) " + insertableKey;
+				registryKey = SystemInfo.OpenRegistryKey(RegistryHive.ClassesRoot, insertableKey, true);
+				line += ((registryKey != null) ? " encontrada." : " no encontrada.");
+				lines.Add(line);
 			}
 			if (registryKey != null)
 			{
-				string text2 = (string)registryKey.GetValue("");
+				string serverPath = (string)registryKey.GetValue("");
 				// A missing or blank default value returns false without any line about the file.
-				if (!string.IsNullOrWhiteSpace(text2))
+				if (!string.IsNullOrWhiteSpace(serverPath))
 				{
-					lines.Add("Valor Serie 1: " + text2);
-					text2 = text2.Trim();
+					lines.Add("Valor Serie 1: " + serverPath);
+					serverPath = serverPath.Trim();
 					// Everything from the first '/' on is dropped and the rest is trimmed, so
 					// "C:\App\srv.exe /automation" gives "C:\App\srv.exe". A value made only of
 					// slashes leaves no pieces, and the indexing throws into the catch below.
-					text2 = text2.Split(new char[1] { '/' }, StringSplitOptions.RemoveEmptyEntries)[0].Trim();
-					lines.Add("Valor de ruta final: " + text2);
-					result = File.Exists(text2);
+					serverPath = serverPath.Split(new char[1] { '/' }, StringSplitOptions.RemoveEmptyEntries)[0].Trim();
+					lines.Add("Valor de ruta final: " + serverPath);
+					result = File.Exists(serverPath);
 					if (!result)
 					{
 						// The throw sends a missing file through the same catch, so it is logged
 						// like any other registry error and the method returns false.
-						throw new FileNotFoundException("Archivo no encontrado", text2);
+						throw new FileNotFoundException("Archivo no encontrado", serverPath);
 					}
 				}
 			}
@@ -988,16 +987,16 @@ internal sealed class OfficeRegistryReporter
 	{
 		SystemInfo.AddHeading(lines, 3, "Verificación de subclase " + title);
 		// Both hives are always scanned before the results are combined.
-		bool num = CheckExtensionsInHive(title, name, RegistryHive.CurrentUser, lines);
-		bool flag = CheckExtensionsInHive(title, name, RegistryHive.LocalMachine, lines);
-		bool flag2 = !(num & flag);
-		if (flag2)
+		bool currentUserClean = CheckExtensionsInHive(title, name, RegistryHive.CurrentUser, lines);
+		bool localMachineClean = CheckExtensionsInHive(title, name, RegistryHive.LocalMachine, lines);
+		bool found = !(currentUserClean & localMachineClean);
+		if (found)
 		{
 			lines.Add("Se han encontrado “addins” de Explorer que pueden provocar un mal funcionamiento. Consulte la lista para mas información.");
-			return flag2;
+			return found;
 		}
 		lines.Add("No se han encontrado ningún “addins” de Explorer que puedan provocar un mal funcionamiento.");
-		return flag2;
+		return found;
 	}
 
 	/// <summary>
@@ -1014,28 +1013,28 @@ internal sealed class OfficeRegistryReporter
 			// On a 64-bit OS the loop makes two passes, with the view flag false and then true. On
 			// a 32-bit OS it makes one pass with true. The flag flips after each pass, and the
 			// loop ends once it becomes false.
-			bool flag = !Environment.Is64BitOperatingSystem;
+			bool registry64 = !Environment.Is64BitOperatingSystem;
 			do
 			{
-				using (registryKey = SystemInfo.OpenRegistryKey(hive, "Software\\Microsoft\\Internet Explorer\\Extensions\\", flag))
+				using (registryKey = SystemInfo.OpenRegistryKey(hive, "Software\\Microsoft\\Internet Explorer\\Extensions\\", registry64))
 				{
 					if (registryKey != null)
 					{
 						string[] valueNames = registryKey.GetValueNames();
 						if (valueNames.Length != 0)
 						{
-							string text = valueNames.FirstOrDefault((string valueName) => valueName.IndexOf(name, StringComparison.InvariantCultureIgnoreCase) >= 0);
-							if (!string.IsNullOrEmpty(text))
+							string extension = valueNames.FirstOrDefault((string valueName) => valueName.IndexOf(name, StringComparison.InvariantCultureIgnoreCase) >= 0);
+							if (!string.IsNullOrEmpty(extension))
 							{
 								// The value is read again through SystemInfo.ReadRegistryValue
 								// with the same hive, path and view flag, not from the open key.
-								string text2 = SystemInfo.ReadRegistryValue(hive, "Software\\Microsoft\\Internet Explorer\\Extensions\\", text, flag);
-								if (!string.IsNullOrEmpty(text2))
+								string extensionValue = SystemInfo.ReadRegistryValue(hive, "Software\\Microsoft\\Internet Explorer\\Extensions\\", extension, registry64);
+								if (!string.IsNullOrEmpty(extensionValue))
 								{
 									lines.Add(" - Clave del registro: " + registryKey.Name);
-									lines.Add("    '" + text + "' = '" + text2);
+									lines.Add("    '" + extension + "' = '" + extensionValue);
 									lines.Add(string.Empty);
-									if (text2.ToUpperInvariant().Contains("KEYWORD"))
+									if (extensionValue.ToUpperInvariant().Contains("KEYWORD"))
 									{
 										lines.Add("ERROR: " + title + " Explorer Extension contenía texto 'KEYWORD'");
 										lines.Add("Puede ser realmente peligroso para el PC! ");
@@ -1048,9 +1047,9 @@ internal sealed class OfficeRegistryReporter
 						registryKey.Close();
 					}
 				}
-				flag = !flag;
+				registry64 = !registry64;
 			}
-			while (flag);
+			while (registry64);
 		}
 		catch (Exception ex)
 		{
