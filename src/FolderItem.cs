@@ -1,5 +1,3 @@
-using System.IO;
-
 /// <summary>
 /// One installation or folder found on the machine.
 /// </summary>
